@@ -265,7 +265,7 @@ public class AchieveLayer : MonoBehaviour
             obj.transform.localScale = new Vector3(1.38f, 1.38f, 1.38f);
             obj.transform.localPosition = new Vector3(0, 0, 0);
             obj.GetComponent<Goods>().setCanTouch(false);
-            Transform icon = obj.GetComponent<Goods>().getIcon();
+            Transform icon = obj.GetComponent<Goods>().getIcon().transform;
             icon.transform.localPosition = new Vector3(0, 25, 0);
             icon.GetComponent<RectTransform>().sizeDelta = new Vector2(50, 44);
 
@@ -279,7 +279,7 @@ public class AchieveLayer : MonoBehaviour
             obj.transform.localScale = new Vector3(1.38f, 1.38f, 1.38f);
             obj.transform.localPosition = new Vector3(0, 0, 0);
             obj.GetComponent<Goods>().setCanTouch(false);
-            Transform icon = obj.GetComponent<Goods>().getIcon();
+            Transform icon = obj.GetComponent<Goods>().getIcon().transform;
             
             icon.transform.localPosition = new Vector3(0, 25, 0);
             icon.GetComponent<RectTransform>().sizeDelta = new Vector2(50, 44);
@@ -293,7 +293,7 @@ public class AchieveLayer : MonoBehaviour
             obj.transform.localScale = new Vector3(1.38f, 1.38f, 1.38f);
             obj.transform.localPosition = new Vector3(0, 0, 0);
             obj.GetComponent<Goods>().setCanTouch(false);
-            Transform icon = obj.GetComponent<Goods>().getIcon();
+            Transform icon = obj.GetComponent<Goods>().getIcon().transform;
             icon.transform.localPosition = new Vector3(0, 25, 0);
             icon.GetComponent<RectTransform>().sizeDelta = new Vector2(50, 44);
         }

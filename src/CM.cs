@@ -297,7 +297,7 @@ public class CM
 		return json;
 	}
 
-	public static JsonData getOneNewCard (string name, bool isUp)
+	public static JsonData getOneNewCard (string name, bool isUp = false)
 	{
 		// The JSON round trip builds a fresh object, so setting hasup or noget on the result never
 		// touches the catalogue entry.

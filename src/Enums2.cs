@@ -8,23 +8,14 @@ public enum CardClickType
     INFO,
 }
 
-public enum EleCardPos
-{
-    NOSHOW_0,
-    NOSHOW_1,
-    NOSHOW_2,
-    SHOW_SHOW,
-    SHOW_0,
-    SHOW_1
-}
-
 public enum GAMESTATE
 {
     Prepare,
     Action,
     GameOver,
     Ready,
-    Pause
+    Pause,
+    WAIT = Prepare
 }
 
 public enum Horizontal
@@ -42,7 +33,8 @@ public enum PROGRESSSTATE
     Map,
     Playing,
     GameOver,
-    New
+    New,
+    Lose = GameOver
 }
 
 public enum SPECIALSTEP

@@ -229,6 +229,11 @@ public static class ExtensionMethods
         return json.ToJson().Equals("");
     }
 
+    public static void RemoveAt(this JsonData json, int index)
+    {
+        ((IList)json).RemoveAt(index);
+    }
+
     /// <summary>
     /// The action never runs if the behaviour's game object is deactivated or the behaviour is
     /// destroyed before delaySeconds pass, because the coroutine stops with it.

@@ -8,12 +8,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-public class GameLayer : MonoBehaviour
+public partial class GameLayer : MonoBehaviour
 {
     public GameUILayer _lUI;
-    public GameTilesLayer _lTiles;
-    public GameObjectLayer _lObject;
-    public GameEffectLayer _lEffect;
 
     #region 攻击完成之后
 

@@ -1355,7 +1355,7 @@ public class GameObjectLayer : MonoBehaviour
     /// <summary>
     /// 杀死史莱姆王
     /// </summary>
-    public void killSlimeKing(JsonData damage, JsonData[] mons)
+    public void killSlimeKing(JsonData damage, params JsonData[] mons)
     {
 
         //位置

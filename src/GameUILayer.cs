@@ -4,15 +4,6 @@ using DG.Tweening;
 using LitJson;
 
 /// <summary>
-/// Slots for the three element cards. NOSHOW_0/1/2 are used when no element is active. SHOW_SHOW is
-/// the active card, and SHOW_0/SHOW_1 hold the other two in index order.
-/// </summary>
-public enum EleCardPos
-{
-    SHOW_0,SHOW_1,NOSHOW_2,NOSHOW_1,NOSHOW_0,SHOW_SHOW
-}
-
-/// <summary>
 /// Expects status["charsAttr"]["skill"] to have at least three entries, and expects "fire", "water"
 /// and "earth" under both "charsAttr" and "passive". _scroll, _scrollHints and _elementInfo each
 /// need three entries, and index 0, 1, 2 maps to fire, water, earth.

@@ -362,7 +362,7 @@ public class SM
         return cardQtys > 0;
     }
 
-    public static void addCard(JsonData card, bool isNotInPool)
+    public static void addCard(JsonData card, bool isNotInPool = false)
     {
         addCard(card, isNotInPool, true);
     }

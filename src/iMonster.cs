@@ -159,10 +159,12 @@ public abstract class iMonster
 }
 
 /// <summary>
-/// getStatus writes normal (0) into elitetype. The other values are 1, 2 and 3.
+/// getStatus writes normal (0) into elitetype. The other values are 1, 2 and 3; elite1, elite2 and
+/// elite3 are defence, attack and both as constants (MonsterInfo's case labels).
 /// </summary>
 public static class ELITETYPE
 {
+	public const int elite1 = 1, elite2 = 2, elite3 = 3;
 	public static int normal {
 		get { 
 			return 0;
@@ -171,19 +173,19 @@ public static class ELITETYPE
 	}
 	public static int defence {
 		get { 
-			return 1;
+			return elite1;
 		}
 			
 	}
 	public static int attack {
 		get { 
-			return 2;
+			return elite2;
 		}
 			
 	}
 	public static int both {
 		get { 
-			return 3;
+			return elite3;
 		}
 			
 	}

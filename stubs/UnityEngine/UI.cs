@@ -1,0 +1,66 @@
+// Stand-in for Unity's UI (UnityEngine.UI): plain holders of the values and events the scripts use.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Graphic : UIBehaviour
+	{
+		public Color color = Color.white;
+		public Material material;
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite;
+		public float fillAmount = 1;
+	}
+
+	public class Text : Graphic
+	{
+		public string text = "";
+		public int fontSize = 14;
+		public TextAnchor alignment;
+		public bool resizeTextForBestFit;
+	}
+
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable = true;
+	}
+
+	public class Button : Selectable
+	{
+		public class ButtonClickedEvent : UnityEvent { }
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+	}
+
+	public class Toggle : Selectable
+	{
+		public class ToggleEvent : UnityEvent<bool> { }
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		bool _isOn;
+
+		/// <summary>Setting a different value raises onValueChanged.</summary>
+		public bool isOn
+		{
+			get { return _isOn; }
+			set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); }
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		public float value;
+	}
+
+	public class Dropdown : Selectable
+	{
+		public int value;
+	}
+
+	public class Shadow : UIBehaviour
+	{
+		public Color effectColor = new Color(0, 0, 0, 0.5f);
+	}
+}
