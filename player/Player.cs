@@ -13,6 +13,9 @@ public static class Player
 	/// <summary>Registers the scenes the scripts load and loads the first one ("Logo").</summary>
 	public static void Boot()
 	{
+		// Array fields whose length the scripts read, with the entries the scenes give them (the rest get Engine.arraySize).
+		foreach (string field in new[] { "MapUILayer.scrolls", "MapUILayer.scrollLabels", "MapUILayer.scrollHints", "MapTradeLayer.scrolls", "MapTradeLayer.scrollLabels" })
+			Engine.arraySizes[field] = 3;
 		Engine.RegisterScene("Logo", typeof(LoadLayer), typeof(LogoScene), typeof(GameInit));
 		Engine.RegisterScene("HomeScene", typeof(HomeScene));
 		Engine.RegisterScene("MapScene", typeof(MissionMapLayer));
@@ -80,6 +83,18 @@ public static class Player
 				Engine.PressMouse();
 				try { m.Invoke(c, args); }
 				finally { Engine.Frame(); }
+				return;
+			}
+		}
+		// A slider, toggle or dropdown is moved by setting its value, as the player's hand would: "click PATH value 0.5".
+		foreach (Component c in candidates)
+		{
+			PropertyInfo p = c is Selectable ? c.GetType().GetProperty(method) : null;
+			FieldInfo f = c is Selectable ? c.GetType().GetField(method) : null;
+			if ((p != null || f != null) && arg != null && Convert(arg, p != null ? p.PropertyType : f.FieldType, out object v))
+			{
+				if (p != null) p.SetValue(c, v); else f.SetValue(c, v);
+				Engine.Frame();
 				return;
 			}
 		}

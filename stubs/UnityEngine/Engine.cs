@@ -14,6 +14,8 @@ namespace UnityEngine
 		public static float step = 1f / 30;
 		/// <summary>Entries given to a serialized array field that is still null.</summary>
 		public static int arraySize = 8;
+		/// <summary>Entries for particular array fields ("Type.field"), as a scene file would give them.</summary>
+		public static readonly Dictionary<string, int> arraySizes = new Dictionary<string, int>();
 		/// <summary>The loaded scene's name.</summary>
 		public static string currentScene { get; private set; }
 		/// <summary>Raised once a frame, after coroutines and Invoke timers, with the step (DOTween advances here).</summary>
@@ -234,10 +236,20 @@ namespace UnityEngine
 					if (ft.IsArray && Fillable(ft.GetElementType()))
 					{
 						Type et = ft.GetElementType();
-						Array arr = Array.CreateInstance(et, arraySize);
+						if (!arraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int size)) size = arraySize;
+						Array arr = Array.CreateInstance(et, size);
 						f.SetValue(c, arr);
 						GameObject holder = MakeChild(c.go, f.Name);
-						for (int i = 0; i < arraySize; i++) arr.SetValue(Make(et, holder, f.Name + i, true), i);
+						for (int i = 0; i < size; i++) arr.SetValue(Make(et, holder, f.Name + i, true), i);
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Fillable(ft.GetGenericArguments()[0]))
+					{
+						Type et = ft.GetGenericArguments()[0];
+						if (!arraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int size)) size = arraySize;
+						IList list = (IList)Activator.CreateInstance(ft);
+						f.SetValue(c, list);
+						GameObject holder = MakeChild(c.go, f.Name);
+						for (int i = 0; i < size; i++) list.Add(Make(et, holder, f.Name + i, true));
 					}
 					else if (Fillable(ft))
 						f.SetValue(c, Make(ft, c.go, f.Name, false));

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
+		public Material material = new Material { name = "Default UI Material" };
 	}
 
 	public class Image : Graphic
