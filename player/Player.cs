@@ -16,6 +16,15 @@ public static class Player
 		// Array fields whose length the scripts read, with the entries the scenes give them (the rest get Engine.arraySize).
 		foreach (string field in new[] { "MapUILayer.scrolls", "MapUILayer.scrollLabels", "MapUILayer.scrollHints", "MapTradeLayer.scrolls", "MapTradeLayer.scrollLabels" })
 			Engine.arraySizes[field] = 3;
+		foreach (string field in new[] { "MapTradeLayer._goods", "MapTradeLayer._cost" })
+			Engine.arraySizes[field] = 11;
+		foreach (string field in new[] { "MapTradeLayer.safeBoxButtons", "MapTradeLayer.safeBoxCosts", "MapTradeLayer.safeBoxCards" })
+			Engine.arraySizes[field] = 6;
+		foreach (string field in new[] { "MapSummonLayer._cards", "MapSummonLayer._costs", "MapSummonLayer._costlabels" })
+			Engine.arraySizes[field] = 4;
+		foreach (string field in new[] { "MissionTreasureBoxLayer._cards", "MissionTreasureBoxLayer._gems" })
+			Engine.arraySizes[field] = 3;
+		Engine.arraySizes["CardServiceEventLayer._cards"] = 2;
 		Engine.RegisterScene("Logo", typeof(LoadLayer), typeof(LogoScene), typeof(GameInit));
 		Engine.RegisterScene("HomeScene", typeof(HomeScene));
 		Engine.RegisterScene("MapScene", typeof(MissionMapLayer));

@@ -16,6 +16,8 @@ namespace UnityEngine
 		public static int arraySize = 8;
 		/// <summary>Entries for particular array fields ("Type.field"), as a scene file would give them.</summary>
 		public static readonly Dictionary<string, int> arraySizes = new Dictionary<string, int>();
+		/// <summary>Fields ("Type.field") whose made object the scene holds inactive until the scripts show it.</summary>
+		public static readonly HashSet<string> hidden = new HashSet<string>();
 		/// <summary>The loaded scene's name.</summary>
 		public static string currentScene { get; private set; }
 		/// <summary>Raised once a frame, after coroutines and Invoke timers, with the step (DOTween advances here).</summary>
@@ -252,7 +254,12 @@ namespace UnityEngine
 						for (int i = 0; i < size; i++) list.Add(Make(et, holder, f.Name + i, true));
 					}
 					else if (Fillable(ft))
-						f.SetValue(c, Make(ft, c.go, f.Name, false));
+					{
+						object made = Make(ft, c.go, f.Name, false);
+						f.SetValue(c, made);
+						if (hidden.Contains(f.DeclaringType.Name + "." + f.Name) && made != null)
+							(made as GameObject ?? ((Component)made).gameObject).SetActive(false);
+					}
 				}
 			}
 			finally { chain.RemoveAt(chain.Count - 1); }
