@@ -25,8 +25,23 @@ public static class Player
 		foreach (string field in new[] { "MissionTreasureBoxLayer._cards", "MissionTreasureBoxLayer._gems" })
 			Engine.arraySizes[field] = 3;
 		Engine.arraySizes["CardServiceEventLayer._cards"] = 2;
+		// The map scene's popups and layers, inactive in the scene until the scripts show them; the story layer's object carries StoryLayer.
+		foreach (string field in new[] { "MissionMapLayer._cardlistLayer", "MissionMapLayer._prepareLayer", "MissionMapLayer._selectStartLayer", "MissionMapLayer._eventLayer", "MissionMapLayer._storyLayer", "MissionMapLayer._talkLayer", "MissionMapLayer._lostLayer", "MissionMapLayer._achieveLayer", "MissionMapLayer._endingLayer", "MissionMapLayer._lvlupLayer", "MapUILayer.missionInfo", "MapUILayer.stoneInfo", "MissionPrepareLayer._changeLayer" })
+			Engine.hidden.Add(field);
+		Engine.carriers["MissionMapLayer._storyLayer"] = typeof(StoryLayer);
+		Engine.arraySizes["MissionPrepareLayer._cardPositions"] = 6;
+		Engine.arraySizes["MissionPrepareLayer._cardHints"] = 3;
+		// The battle scene: a flying attack has three cubes, route markers for the longest route, 14 move-area markers; its popups start hidden.
+		Engine.arraySizes["AttackFly._cubes"] = 3;
+		Engine.arraySizes["GameObjectLayer._path"] = 16;
+		Engine.arraySizes["GameObjectLayer._moveArea"] = 14;
+		foreach (string field in new[] { "GameLayer._lTaskWin", "GameLayer._lReward", "GameLayer._lostLayer", "GameLayer._achieveLayer", "GameLayer._tutorLayer" })
+			Engine.hidden.Add(field);
 		Engine.RegisterScene("Logo", typeof(LoadLayer), typeof(LogoScene), typeof(GameInit));
 		Engine.RegisterScene("HomeScene", typeof(HomeScene));
+		// The map and the battle each hold the options layer under their root, where its give up reaches them.
+		Engine.children[typeof(MissionMapLayer)] = new[] { typeof(OptionLayer) };
+		Engine.children[typeof(GameLayer)] = new[] { typeof(OptionLayer) };
 		Engine.RegisterScene("MapScene", typeof(MissionMapLayer));
 		Engine.RegisterScene("GameScene", typeof(GameLayer));
 		Engine.LoadScene("Logo");

@@ -140,6 +140,10 @@ public class DB
     }
     static void save(string record, JsonData data)
     {
-        File.WriteAllText(getPath(record), data.ToJson());
+        // Written through a JsonWriter: data.ToJson() returns the text cached at its first call,
+        // which misses later changes made inside its members (AchieveLayer's unlocks).
+        JsonWriter writer = new JsonWriter();
+        data.ToJson(writer);
+        File.WriteAllText(getPath(record), writer.ToString());
     }
 }

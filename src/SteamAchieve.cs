@@ -214,7 +214,7 @@ public class SteamAchieve{
             unlockAchieve("max_gunner");
         }
 
-        JsonData pets = option["skinrank"];
+        JsonData pets = option["petget"];
         if (pets.isTrue("dog") && pets.isTrue("blackcat") && pets.isTrue("fox") && pets.isTrue("pangrin")
             && pets.isTrue("panda") && pets.isTrue("lion") && pets.isTrue("bear")
             && pets.isTrue("monkey"))

@@ -18,6 +18,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, int> arraySizes = new Dictionary<string, int>();
 		/// <summary>Fields ("Type.field") whose made object the scene holds inactive until the scripts show it.</summary>
 		public static readonly HashSet<string> hidden = new HashSet<string>();
+		/// <summary>GameObject fields ("Type.field") whose object carries this project component in the scene.</summary>
+		public static readonly Dictionary<string, Type> carriers = new Dictionary<string, Type>();
 		/// <summary>The loaded scene's name.</summary>
 		public static string currentScene { get; private set; }
 		/// <summary>Raised once a frame, after coroutines and Invoke timers, with the step (DOTween advances here).</summary>
@@ -50,6 +52,8 @@ namespace UnityEngine
 		// ---------------- scenes ----------------
 
 		public static void RegisterScene(string name, params Type[] rootComponents) { scenes[name] = rootComponents; }
+		/// <summary>Components that a scene's root object holds on child objects of their own (named after the type).</summary>
+		public static readonly Dictionary<Type, Type[]> children = new Dictionary<Type, Type[]>();
 
 		/// <summary>Destroys every object not kept by DontDestroyOnLoad and builds the named scene, at once.</summary>
 		public static void LoadScene(string name)
@@ -62,7 +66,13 @@ namespace UnityEngine
 			try
 			{
 				List<Component> made = new List<Component>();
-				foreach (Type t in types) made.Add(Attach(new GameObject(t.Name) { made = true }, t));
+				foreach (Type t in types)
+				{
+					GameObject root = new GameObject(t.Name) { made = true };
+					made.Add(Attach(root, t));
+					if (children.TryGetValue(t, out Type[] kids))
+						foreach (Type k in kids) made.Add(Attach(MakeChild(root, k.Name), k));
+				}
 				foreach (Component c in made) Fill(c);
 			}
 			finally { EndBuild(); }
@@ -201,7 +211,7 @@ namespace UnityEngine
 
 		internal static GameObject MakeChild(GameObject parent, string name)
 		{
-			GameObject go = new GameObject(name, parent.asset) { made = true };
+			GameObject go = new GameObject(name, parent.asset) { made = true, cloned = parent.cloned };
 			go.transform.SetParent(parent.transform);
 			return go;
 		}
@@ -229,35 +239,34 @@ namespace UnityEngine
 		{
 			if (chain.Count > maxDepth) return;
 			chain.Add(c.GetType());
+			// Two fields of one component with the same project type (e.g. GameRewardLayer's five Goods) are separate objects.
+			HashSet<Type> filled = new HashSet<Type>();
 			try
 			{
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
 				{
 					Type ft = f.FieldType;
 					if (f.GetValue(c) != null) continue;
-					if (ft.IsArray && Fillable(ft.GetElementType()))
+					string key = f.DeclaringType.Name + "." + f.Name;
+					Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+					if (et != null && Fillable(et))
 					{
-						Type et = ft.GetElementType();
-						if (!arraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int size)) size = arraySize;
-						Array arr = Array.CreateInstance(et, size);
-						f.SetValue(c, arr);
-						GameObject holder = MakeChild(c.go, f.Name);
-						for (int i = 0; i < size; i++) arr.SetValue(Make(et, holder, f.Name + i, true), i);
-					}
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Fillable(ft.GetGenericArguments()[0]))
-					{
-						Type et = ft.GetGenericArguments()[0];
-						if (!arraySizes.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int size)) size = arraySize;
-						IList list = (IList)Activator.CreateInstance(ft);
+						if (!arraySizes.TryGetValue(key, out int size)) size = arraySize;
+						IList list = ft.IsArray ? Array.CreateInstance(et, size) : (IList)Activator.CreateInstance(ft);
 						f.SetValue(c, list);
 						GameObject holder = MakeChild(c.go, f.Name);
-						for (int i = 0; i < size; i++) list.Add(Make(et, holder, f.Name + i, true));
+						for (int i = 0; i < size; i++)
+						{
+							object entry = Make(et, holder, f.Name + i, true);
+							if (ft.IsArray) list[i] = entry; else list.Add(entry);
+						}
 					}
 					else if (Fillable(ft))
 					{
-						object made = Make(ft, c.go, f.Name, false);
+						object made = Make(ft, c.go, f.Name, !filled.Add(ft) && ft.Assembly != typeof(Engine).Assembly);
 						f.SetValue(c, made);
-						if (hidden.Contains(f.DeclaringType.Name + "." + f.Name) && made != null)
+						if (made is GameObject g && carriers.TryGetValue(key, out Type carried)) Fill(Attach(g, carried));
+						if (hidden.Contains(key) && made != null)
 							(made as GameObject ?? ((Component)made).gameObject).SetActive(false);
 					}
 				}
@@ -266,7 +275,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The value for one field: a project component is the scene's instance if there is one, else a new child
+		/// The value for one field: a project component is the scene's instance if there is one (not inside a prefab clone: prefabs hold no scene references), else a new child
 		/// carrying it; a GameObject, Transform or Unity component is a new object inside a holder named after the
 		/// field (array entries share the array's holder), so that "field.transform.parent" is a panel of its own.
 		/// </summary>
@@ -276,7 +285,7 @@ namespace UnityEngine
 			bool project = type.Assembly != typeof(Engine).Assembly && type != typeof(GameObject);
 			if (project)
 			{
-				if (!arrayEntry)
+				if (!arrayEntry && !owner.cloned)
 					foreach (MonoBehaviour mb in behaviours)
 						if (type.IsInstanceOfType(mb) && !mb.destroyed && mb.go.asset == owner.asset) return mb;
 				if ((chain.Contains(type) && arrayEntry) || chain.Count > maxDepth) return null;
@@ -311,7 +320,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map, List<Component> made)
 		{
-			GameObject go = new GameObject(src.name, false) { made = true, activeFlag = src.activeFlag };
+			GameObject go = new GameObject(src.name, false) { made = true, cloned = true, activeFlag = src.activeFlag };
 			go.transform.SetParent(parent);
 			Transform st = src.transform, dt = go.transform;
 			dt.localPosition = st.localPosition; dt.localScale = st.localScale; dt.localEulerAngles = st.localEulerAngles;

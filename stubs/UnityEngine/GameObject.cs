@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal bool made;     // made by the stand-in (scene root, filled field, Find, prefab clone)
 		internal bool asset;    // a Resources template: no life cycle, not in the scene
 		internal bool keep;     // DontDestroyOnLoad
+		internal bool cloned;   // inside a prefab clone: its fields never point at scene objects
 		Transform _transform;
 
 		public GameObject(string name) : this(name, false) { }
