@@ -11,12 +11,6 @@ using DG.Tweening;
 /// </summary>
 public class GameEffectLayer : MonoBehaviour
 {
-    // Use this for initialization
-    void Start() { }
-
-    // Update is called once per frame
-    void Update() { }
-
     /// <summary>
     /// 获取屏幕坐标
     /// </summary>
@@ -36,7 +30,7 @@ public class GameEffectLayer : MonoBehaviour
         {
             int d = damages[i]["d"].ToInt();
             string label = "" + d;
-            Color32 color = cc.color(230, 141, 144);
+            Color32 color = GC.color.red;
             if (d > 0)
             {
                 label = "-" + d;
@@ -44,7 +38,7 @@ public class GameEffectLayer : MonoBehaviour
             else if (d < 0)
             {
                 label = "+" + (-d);
-                color = cc.color(141, 239, 117);
+                color = GC.color.green;
             }
             Vector3 pos = getScreenPosition(damages[i]["x"].ToFloat(), damages[i]["y"].ToFloat());
             showLabel("Prefabs/DamageLabel", label, color, pos + new Vector3(0, 90, 0));
@@ -61,7 +55,7 @@ public class GameEffectLayer : MonoBehaviour
         {
             up = 180;
         }
-        showLabel("Prefabs/SkillLabel", label, cc.color(230, 141, 144), getScreenPosition(x, y) + new Vector3(0, up, 0));
+        showLabel("Prefabs/SkillLabel", label, GC.color.red, getScreenPosition(x, y) + new Vector3(0, up, 0));
     }
 
     public void showHeroSkill(float x, float y, string label)

@@ -10,14 +10,6 @@ public class HintSpr : MonoBehaviour
     public Text _title;
     public Text _desc;
 
-    void Start()
-    {
-    }
-
-    void Update()
-    {
-    }
-
     /// <summary>
     /// HintLayer calls this once for each hint at start, so every hint begins hidden.
     /// </summary>

@@ -25,22 +25,23 @@ public class HomeScene : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Steps through the class's skins, wrapping at both ends like PetSelectLayer.changePet. Skins
-	/// not owned can be chosen; InfoLayer.updateHero draws them locked.
+	/// Steps through the class's skin list, wrapping at both ends like PetSelectLayer.changePet, and
+	/// takes that entry's ID (the IDs may skip a number). Skins not owned can be chosen;
+	/// InfoLayer.updateHero draws them locked.
 	/// </summary>
 	public void changeSkin(int ii)
 	{
-		int count = SM.getHero().getSkinArray().Count;
-		int skin = SM.getStatus()["skin"].ToInt() + ii;
-		if (skin >= count)
+		JsonData skins = SM.getHero().getSkinArray();
+		int index = SM.getHero().getSkinIndex(skins, SM.getStatus()["skin"].ToInt()) + ii;
+		if (index >= skins.Count)
 		{
-			skin = 0;
+			index = 0;
 		}
-		if (skin < 0)
+		if (index < 0)
 		{
-			skin = count - 1;
+			index = skins.Count - 1;
 		}
-		SM.getStatus()["skin"] = skin;
+		SM.getStatus()["skin"] = skins[index]["ID"].ToInt();
 		heroChanged();
 	}
 

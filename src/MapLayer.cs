@@ -32,16 +32,6 @@ public class MapLayer : MonoBehaviour
     private Dictionary<string, MapTile> _tiles = new Dictionary<string, MapTile>();
     private List<Genie> _genies = new List<Genie>();
 
-    void Start()
-    {
-
-    }
-
-    void Update()
-    {
-
-    }
-
     /// <summary>
     /// Reads the map's state. A run that goes on (the test of MISSION.initMission) keeps its saved
     /// map; a new run, or isReset, starts on the start mission of mapStart with no genie yet.
@@ -62,7 +52,7 @@ public class MapLayer : MonoBehaviour
         _touchStone = null;
 
         JsonData current = DB.getCurrent();
-        if (!isReset && !current.ToJson().Equals("") && current["gamestate"].ToInt() != 2)
+        if (!isReset && !current.ToJson().Equals("") && current["gamestate"].ToInt() != (int)PROGRESSSTATE.Lose)
         {
             _fires = current["map"]["fire"];
             _heroMission = current["map"]["hero"].ToString();

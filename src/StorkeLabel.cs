@@ -6,14 +6,6 @@ using UnityEngine.UI;
 /// </summary>
 public class StorkeLabel : MonoBehaviour
 {
-    void Start()
-    {
-    }
-
-    void Update()
-    {
-    }
-
     public string text
     {
         set

@@ -8,14 +8,6 @@ public class TextButtonEvent : MonoBehaviour
 {
     private bool _isNoSound = false;
 
-    void Start()
-    {
-    }
-
-    void Update()
-    {
-    }
-
     public void MouseUp()
     {
         if (!_isNoSound)

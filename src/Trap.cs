@@ -14,16 +14,6 @@ public class Trap : MonoBehaviour {
     // Stays empty on an object that carries a Trap without setInfo, such as the gunner's bomb.
     List<Color32> _pieces = new List<Color32>();
 
-    // Use this for initialization
-    void Start () {
-
-    }
-
-    // Update is called once per frame
-    void Update () {
-
-    }
-
     public void setInfo(JsonData info) {
         _isTomb = info["name"].ToString() == "tomb";
         // The debris colours are fixed when the trap is made; a stone's depend on its stoneType.

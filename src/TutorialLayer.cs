@@ -12,14 +12,6 @@ public class TutorialLayer : MonoBehaviour
     private GameObject[] _showing;
     private int _index;
 
-    void Start()
-    {
-    }
-
-    void Update()
-    {
-    }
-
     public void showLayer()
     {
         showPages(_pages, 0);

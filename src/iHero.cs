@@ -83,7 +83,7 @@ public abstract class iHero
 		return skins [index];
 	}
 
-	private int getSkinIndex (JsonData skins, int skin)
+	public int getSkinIndex (JsonData skins, int skin)
 	{
 		for (int i = 0; i < skins.Count; i++) {
 			if (skins [i] ["ID"].ToInt () == skin) {

@@ -116,34 +116,24 @@ namespace DG.Tweening
 			return Tweener.Make(new Tweener(), target, duration, () => start = target.sizeDelta, t => target.sizeDelta = new Vector2(Lerp(start.x, endValue.x, t), Lerp(start.y, endValue.y, t)));
 		}
 
-		// The DOFades change the colour's alpha only.
+		// The DOFades (Image and Text are Graphics) change the colour's alpha only.
 		public static TweenerCore<Color, Color, ColorOptions> DOFade(this SpriteRenderer target, float endValue, float duration)
 		{
-			float start = 0;
-			return Tweener.Make(new TweenerCore<Color, Color, ColorOptions>(), target, duration, () => start = target.color.a, t =>
-			{
-				Color c = target.color;
-				target.color = new Color(c.r, c.g, c.b, Lerp(start, endValue, t));
-			});
+			return Fade(target, () => target.color, c => target.color = c, endValue, duration);
 		}
 
-		public static TweenerCore<Color, Color, ColorOptions> DOFade(this Image target, float endValue, float duration)
+		public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration)
 		{
-			float start = 0;
-			return Tweener.Make(new TweenerCore<Color, Color, ColorOptions>(), target, duration, () => start = target.color.a, t =>
-			{
-				Color c = target.color;
-				target.color = new Color(c.r, c.g, c.b, Lerp(start, endValue, t));
-			});
+			return Fade(target, () => target.color, c => target.color = c, endValue, duration);
 		}
 
-		public static TweenerCore<Color, Color, ColorOptions> DOFade(this Text target, float endValue, float duration)
+		static TweenerCore<Color, Color, ColorOptions> Fade(Object target, System.Func<Color> get, System.Action<Color> set, float endValue, float duration)
 		{
 			float start = 0;
-			return Tweener.Make(new TweenerCore<Color, Color, ColorOptions>(), target, duration, () => start = target.color.a, t =>
+			return Tweener.Make(new TweenerCore<Color, Color, ColorOptions>(), target, duration, () => start = get().a, t =>
 			{
-				Color c = target.color;
-				target.color = new Color(c.r, c.g, c.b, Lerp(start, endValue, t));
+				Color c = get();
+				set(new Color(c.r, c.g, c.b, Lerp(start, endValue, t)));
 			});
 		}
 

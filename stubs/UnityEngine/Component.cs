@@ -1,5 +1,4 @@
-// Stand-in for Unity's Component, Behaviour and MonoBehaviour (life cycle runs on Engine's frame clock).
-using System;
+// Stand-in for Unity's Component and MonoBehaviour (life cycle runs on Engine's frame clock).
 using System.Collections;
 
 namespace UnityEngine
@@ -13,34 +12,29 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
+
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; (object)t != null; t = t.parent)
+				foreach (Component c in t.gameObject.components) if (c is T x && !c.destroyed) return x;
+			return default(T);
+		}
+
 		public void SendMessageUpwards(string methodName, object value = null) { go.SendMessageUpwards(methodName, value); }
-		public void BroadcastMessage(string methodName, object value = null) { go.BroadcastMessage(methodName, value); }
 	}
 
-	public class Behaviour : Component
-	{
-		public bool enabled = true;
-	}
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		internal bool awoken, started;
 
-		public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddTimer(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelTimers(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelTimers(this, methodName); }
+		public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
+		public void StartCoroutine(IEnumerator routine) { Engine.StartRoutine(this, routine); }
 
-		public Coroutine StartCoroutine(string methodName, object value = null)
+		public void StartCoroutine(string methodName, object value = null)
 		{
-			object r = Engine.CallByName(this, methodName, value, true);
-			return r is IEnumerator e ? Engine.StartRoutine(this, e) : null;
+			if (Engine.CallByName(this, methodName, value, true) is IEnumerator e) Engine.StartRoutine(this, e);
 		}
 	}
 }

@@ -1,24 +1,20 @@
 // Stand-in for Unity's built-in components the scripts touch: SpriteRenderer, Canvas, AudioSource (no rendering, no sound).
 namespace UnityEngine
 {
-	public class Renderer : Component
+	public class SpriteRenderer : Component
 	{
 		public int sortingOrder;
-	}
-
-	public class SpriteRenderer : Renderer
-	{
 		public Sprite sprite;
 		public Color color = Color.white;
 	}
 
-	public class Canvas : Behaviour
+	public class Canvas : Component
 	{
 		public int sortingOrder;
 	}
 
 	/// <summary>Keeps its clip, volume and loop flag; Play/Stop only set isPlaying.</summary>
-	public class AudioSource : Behaviour
+	public class AudioSource : Component
 	{
 		public AudioClip clip;
 		public bool loop;

@@ -11,9 +11,9 @@ namespace UnityEngine
 	public static class Engine
 	{
 		/// <summary>Fixed frame step in seconds (Time.deltaTime).</summary>
-		public static float step = 1f / 30;
+		internal static float step = 1f / 30;
 		/// <summary>Entries given to a serialized array field that is still null.</summary>
-		public static int arraySize = 8;
+		internal static int arraySize = 8;
 		/// <summary>Entries for particular array fields ("Type.field"), as a scene file would give them.</summary>
 		public static readonly Dictionary<string, int> arraySizes = new Dictionary<string, int>();
 		/// <summary>Fields ("Type.field") whose made object the scene holds inactive until the scripts show it.</summary>
@@ -46,8 +46,8 @@ namespace UnityEngine
 		const int maxDepth = 6;
 		static readonly List<Type> chain = new List<Type>();
 
-		class Routine { public MonoBehaviour owner; public Stack<IEnumerator> stack = new Stack<IEnumerator>(); public object wait; public double until; public int lastFrame; public Coroutine handle = new Coroutine(); }
-		class Timer { public MonoBehaviour owner; public string method; public Object target; public double at; public float rate; }
+		class Routine { public MonoBehaviour owner; public Stack<IEnumerator> stack = new Stack<IEnumerator>(); public object wait; public double until; public int lastFrame; public bool done; }
+		class Timer { public MonoBehaviour owner; public string method; public Object target; public double at; }
 
 		// ---------------- scenes ----------------
 
@@ -68,7 +68,7 @@ namespace UnityEngine
 				List<Component> made = new List<Component>();
 				foreach (Type t in types)
 				{
-					GameObject root = new GameObject(t.Name) { made = true };
+					GameObject root = new GameObject(t.Name, false) { made = true };
 					made.Add(Attach(root, t));
 					if (children.TryGetValue(t, out Type[] kids))
 						foreach (Type k in kids) made.Add(Attach(MakeChild(root, k.Name), k));
@@ -101,14 +101,14 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (Runs(mb) && mb.started) Call(mb, "Update");
 			foreach (Routine r in routines.ToArray()) if (Ready(r)) Step(r);
-			routines.RemoveAll(r => r.handle.done);
+			routines.RemoveAll(r => r.done);
 			foreach (Timer t in timers.ToArray())
 			{
-				if (!timers.Contains(t) || time < t.at - 1e-6) continue;
-				if ((object)t.owner == null) { timers.Remove(t); DestroyLater(t.target, 0); continue; }
-				if (t.owner.destroyed) { timers.Remove(t); continue; }
-				if (t.rate > 0) t.at += t.rate; else timers.Remove(t);
-				try { CallByName(t.owner, t.method, null, true); } catch (Exception e) { Report(e); }
+				if (time < t.at - 1e-6) continue;
+				timers.Remove(t);
+				if ((object)t.owner == null) DestroyLater(t.target, 0);
+				else if (!t.owner.destroyed)
+					try { CallByName(t.owner, t.method, null, true); } catch (Exception e) { Report(e); }
 			}
 			try { onFrame?.Invoke(step); } catch (Exception e) { Report(e); }
 			EndOfFrame();
@@ -133,7 +133,7 @@ namespace UnityEngine
 			building = 0; time = 0; frame = 0; mousePressed = false; currentScene = null;
 		}
 
-		static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.awoken && mb.enabled && mb.go.activeInHierarchy; }
+		static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.awoken && mb.go.activeInHierarchy; }
 
 		static void StartOf(MonoBehaviour mb)
 		{
@@ -218,20 +218,17 @@ namespace UnityEngine
 
 		internal static bool Addable(Type t)
 		{
-			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Component) && t != typeof(Behaviour)
-				&& t != typeof(MonoBehaviour) && !typeof(Transform).IsAssignableFrom(t);
+			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Component) && t != typeof(MonoBehaviour)
+				&& !typeof(Transform).IsAssignableFrom(t);
 		}
 
 		static bool Fillable(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
 
-		static bool NotSerialized(FieldInfo f) { return f.IsDefined(typeof(NonSerializedAttribute), false); }
-
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
 			for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !NotSerialized(f) && !f.IsInitOnly)
-						yield return f;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly) yield return f;
 		}
 
 		/// <summary>Gives each still-null serialized GameObject/Component field (or array of them) of a made object a value.</summary>
@@ -348,9 +345,9 @@ namespace UnityEngine
 				{
 					if (unity)
 					{
-						if (f.Name == "awoken" || f.Name == "started" || f.FieldType.Namespace == "UnityEngine.Events" || (f.FieldType.BaseType?.Namespace == "UnityEngine.Events")) continue;
+						if (f.Name == "awoken" || f.Name == "started" || f.FieldType.Namespace == "UnityEngine.Events") continue;
 					}
-					else if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || NotSerialized(f) || f.IsInitOnly || !Serializable(f.FieldType))
+					else if (!f.IsPublic || f.IsInitOnly || !Serializable(f.FieldType))
 						continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map));
 				}
@@ -426,30 +423,28 @@ namespace UnityEngine
 
 		// ---------------- coroutines, Invoke, messages ----------------
 
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e)
+		internal static void StartRoutine(MonoBehaviour owner, IEnumerator e)
 		{
 			if (!owner.go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
-				return null;
+				return;
 			}
 			Routine r = new Routine { owner = owner };
 			r.stack.Push(e);
 			routines.Add(r);
 			Step(r);
-			return r.handle;
 		}
 
 		static bool Ready(Routine r)
 		{
-			if (r.handle.done) return false;
-			if (r.owner.destroyed || !r.owner.go.activeInHierarchy) { r.handle.done = true; return false; }
+			if (r.done) return false;
+			if (r.owner.destroyed || !r.owner.go.activeInHierarchy) { r.done = true; return false; }
 			if (r.lastFrame == frame) return false;
 			switch (r.wait)
 			{
 				case WaitForSeconds _: return time >= r.until - 1e-6;
 				case AsyncOperation op: return op.isDone;
-				case Coroutine c: return c.done;
 				default: return true;
 			}
 		}
@@ -459,11 +454,11 @@ namespace UnityEngine
 			r.lastFrame = frame;
 			while (true)
 			{
-				if (r.stack.Count == 0) { r.handle.done = true; return; }
+				if (r.stack.Count == 0) { r.done = true; return; }
 				IEnumerator top = r.stack.Peek();
 				bool more;
 				try { more = top.MoveNext(); }
-				catch (Exception e) { Report(e); r.handle.done = true; return; }
+				catch (Exception e) { Report(e); r.done = true; return; }
 				if (!more) { r.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator nested) { r.stack.Push(nested); continue; }
@@ -473,14 +468,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddTimer(MonoBehaviour owner, string method, float delay, float rate)
+		internal static void AddTimer(MonoBehaviour owner, string method, float delay)
 		{
-			timers.Add(new Timer { owner = owner, method = method, at = time + delay, rate = rate });
-		}
-
-		internal static void CancelTimers(MonoBehaviour owner, string method)
-		{
-			timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
+			timers.Add(new Timer { owner = owner, method = method, at = time + delay });
 		}
 
 		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
@@ -537,7 +527,5 @@ namespace UnityEngine
 			}
 			return any;
 		}
-
-		internal static void NoReceiver(string name) { Debug.LogError("SendMessage " + name + " has no receiver!"); }
 	}
 }

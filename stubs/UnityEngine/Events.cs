@@ -1,23 +1,10 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent with AddListener/Invoke) and UnityEngine.EventSystems.UIBehaviour.
-using System.Collections.Generic;
-
+// Stand-in for Unity's UnityEngine.Events (UnityEvent.Invoke) and UnityEngine.EventSystems.UIBehaviour.
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-
+	/// <summary>The listeners a scene wires up are not known to the stand-in and no script adds any, so Invoke calls nothing.</summary>
 	public class UnityEvent
 	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
-	}
-
-	public class UnityEvent<T0>
-	{
-		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+		public void Invoke() { }
 	}
 }
 

@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal bool cloned;   // inside a prefab clone: its fields never point at scene objects
 		Transform _transform;
 
-		public GameObject(string name) : this(name, false) { }
-
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -73,15 +71,6 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, list);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; (object)t != null; t = t.parent)
-				foreach (Component c in t.gameObject.components) if (c is T x && !c.destroyed) return x;
-			return default(T);
-		}
-
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
 		internal Component AddComponent(Type type)
 		{
 			Engine.BeginBuild();
@@ -94,29 +83,12 @@ namespace UnityEngine
 			finally { Engine.EndBuild(); }
 		}
 
-		public void SendMessage(string methodName, object value = null)
-		{
-			if (!Engine.Send(this, methodName, value)) Engine.NoReceiver(methodName);
-		}
-
 		public void SendMessageUpwards(string methodName, object value = null)
 		{
 			bool any = false;
 			for (Transform t = transform; (object)t != null; t = t.parent)
 				any |= Engine.Send(t.gameObject, methodName, value);
-			if (!any) Engine.NoReceiver(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null)
-		{
-			if (!Broadcast(this, methodName, value)) Engine.NoReceiver(methodName);
-		}
-
-		static bool Broadcast(GameObject go, string methodName, object value)
-		{
-			bool any = Engine.Send(go, methodName, value);
-			foreach (Transform child in go.transform.children.ToArray()) any |= Broadcast(child.gameObject, methodName, value);
-			return any;
+			if (!any) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object: names, Instantiate, Destroy and Unity's "destroyed equals null" rule.
-using System;
-
 namespace UnityEngine
 {
 	public class Object
@@ -21,7 +19,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object x ? this == x : (o == null && destroyed); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name; }
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
@@ -41,7 +38,4 @@ namespace UnityEngine
 			t.gameObject.keep = true;
 		}
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
 }

@@ -35,16 +35,12 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.mousePressed; }
 	}
 
+	/// <summary>The keys of DB's default hotkeys, whose names Scroll compares (OptionLayer reads Escape).</summary>
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+		Backspace = 8, Tab = 9, Escape = 27, Space = 32,
+		Alpha1 = 49, Alpha2, Alpha3,
+		E = 101, Q = 113, W = 119,
 	}
 
 	public struct Resolution
@@ -81,7 +77,7 @@ namespace UnityEngine
 		public static void Quit() { Engine.onQuit?.Invoke(); }
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { ForceSoftware = 1 }
 
 	public static class Cursor
 	{
@@ -90,30 +86,22 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.Error.WriteLine(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
-	{
-		internal bool done;
-	}
-
-	public class AsyncOperation : YieldInstruction
+	public sealed class AsyncOperation
 	{
 		internal string scene;
-		public bool isDone { get; internal set; }
+		internal bool isDone;
 		public bool allowSceneActivation = true;
 		public float progress { get { return isDone ? 1f : 0.9f; } }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft = 0, UpperRight = 2, MiddleLeft = 3, MiddleRight = 5 }
 }

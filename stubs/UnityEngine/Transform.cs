@@ -30,7 +30,7 @@ namespace UnityEngine
 			if ((object)parentT == null) return;
 			List<Transform> list = parentT.children;
 			list.Remove(this);
-			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+			list.Insert(System.Math.Clamp(index, 0, list.Count), this);
 		}
 
 		internal void SetParent(Transform p)

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1;
 	}
 
 	public class Text : Graphic
@@ -31,22 +30,12 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+		public UnityEvent onClick = new UnityEvent();
 	}
 
 	public class Toggle : Selectable
 	{
-		public class ToggleEvent : UnityEvent<bool> { }
-		public ToggleEvent onValueChanged = new ToggleEvent();
-		bool _isOn;
-
-		/// <summary>Setting a different value raises onValueChanged.</summary>
-		public bool isOn
-		{
-			get { return _isOn; }
-			set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); }
-		}
+		public bool isOn;
 	}
 
 	public class Slider : Selectable

@@ -27,14 +27,11 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
 		public override bool Equals(object o) { return o is Vector3 v && v.x == x && v.y == y && v.z == z; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-		public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")"; }
 	}
 
 	public struct Vector2
@@ -53,7 +50,6 @@ namespace UnityEngine
 		public int x, y;
 
 		public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
 	public struct Color
@@ -69,9 +65,7 @@ namespace UnityEngine
 		{
 			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
 		}
-		static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
-
-		public override string ToString() { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
+		static byte ToByte(float f) { return (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f); }
 	}
 
 	public struct Color32
@@ -79,7 +73,6 @@ namespace UnityEngine
 		public byte r, g, b, a;
 
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
 
 	public static class Mathf
@@ -101,8 +94,5 @@ namespace UnityEngine
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 	}
 }

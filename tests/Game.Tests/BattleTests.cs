@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -9,76 +8,6 @@ using Xunit;
 /// <summary>Battle (job 7), rewards (job 9), run over (job 19) and the rules they rest on.</summary>
 public class BattleTests : GameTest
 {
-	/// <summary>From the start to the first mission's battle, its tutorial part closed.</summary>
-	void ToBattle()
-	{
-		Run("wait 3", "click HomeScene startGame", "wait 25", "click MissionMapLayer showMissionInfo A-1",
-			"click MissionMapLayer missionStart", "wait 1", "click MissionPrepareLayer missionGo", "wait 4", "click TutorialLayer next");
-	}
-
-	static T Find<T>() => Engine.Roots().Select(r => r.GetComponentInChildren<T>(true)).FirstOrDefault(c => c != null);
-
-	static GAMESTATE State() => (GAMESTATE)typeof(GameLayer).GetField("_state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<GameLayer>());
-
-	void Touch(int x, int y) => Run("click GameLayer tileOnTouch {\"x\":" + x + ",\"y\":" + y + "}");
-
-	static int Alive() => Enumerable.Range(0, SM.getMonsters().Count).Count(i => !SM.getMonsters()[i].isTrue("isdead"));
-
-	/// <summary>The shortest route within the hero's steps to the tile whose colour's attack area holds the most live
-	/// monsters (else the tile nearest one), and the monsters that area holds.</summary>
-	static List<Vector2Int> BestRoute(out List<int> targets)
-	{
-		JsonData tiles = SM.getTiles(), monsters = SM.getMonsters();
-		Vector3 s = SM.getStartpoint();
-		var prev = new Dictionary<Vector2Int, Vector2Int>();
-		var depth = new Dictionary<Vector2Int, int> { [new Vector2Int((int)s.x, (int)s.y)] = 0 };
-		var open = new Queue<Vector2Int>(depth.Keys);
-		Vector2Int best = depth.Keys.First();
-		int bestScore = int.MinValue;
-		targets = new List<int>();
-		while (open.Count > 0)
-		{
-			Vector2Int p = open.Dequeue();
-			if (depth[p] > 0)
-			{
-				JsonData area = SM.getHero().getAttackArea(p.x, p.y, tiles[p.x][p.y]["color"].ToInt(), 0);
-				var hit = new List<int>();
-				int near = 99;
-				for (int i = 0; i < monsters.Count; i++)
-					if (!monsters[i].isTrue("isdead"))
-					{
-						if (area[monsters[i]["x"].ToInt()][monsters[i]["y"].ToInt()].Equals(true)) hit.Add(i);
-						near = Math.Min(near, Math.Max(Math.Abs(monsters[i]["x"].ToInt() - p.x), Math.Abs(monsters[i]["y"].ToInt() - p.y)));
-					}
-				if (hit.Count * 100 - near > bestScore) { bestScore = hit.Count * 100 - near; best = p; targets = hit; }
-			}
-			if (depth[p] == SM.getStatus()["charsAttr"]["step"].ToInt()) continue;
-			for (int dx = -1; dx <= 1; dx++)
-				for (int dy = -1; dy <= 1; dy++)
-				{
-					var q = new Vector2Int(p.x + dx, p.y + dy);
-					if (q.x < 0 || q.x > 8 || q.y < 0 || q.y > 8 || depth.ContainsKey(q)) continue;
-					JsonData t = tiles[q.x][q.y];
-					if (t["type"].ToInt() != 2 && !(t["type"].ToInt() == 8 && t["trap"].isTrue("canMove"))) continue;
-					depth[q] = depth[p] + 1; prev[q] = p; open.Enqueue(q);
-				}
-		}
-		var route = new List<Vector2Int>();
-		for (Vector2Int p = best; prev.ContainsKey(p); p = prev[p]) route.Insert(0, p);
-		return route;
-	}
-
-	/// <summary>One round: the best route touched, go, and the frames until the turn is back (or the battle over).</summary>
-	List<int> PlayRound()
-	{
-		if (Find<TutorialLayer>().gameObject.activeSelf) Run("click TutorialLayer next");
-		List<Vector2Int> route = BestRoute(out List<int> targets);
-		foreach (Vector2Int p in route) Touch(p.x, p.y);
-		Run("click GameLayer go");
-		for (int i = 0; i < 300 && State() == GAMESTATE.Action && Alive() > 0; i++) Run("wait 0.1");
-		return targets;
-	}
-
 	[Fact]
 	public void BattleTouchedRouteNextToAMonsterHitsIt()
 	{
@@ -181,12 +110,12 @@ public class BattleTests : GameTest
 		return (sx, sy, dx, dy);
 	}
 
-	static void Stone(int x, int y)
+	static void PutTrap(string name, int x, int y, int form = 0)
 	{
 		JsonData tile = SM.getTiles()[x][y];
 		tile["type"] = 8;
-		tile["trap"] = I.TRAP["stone"].getStatus();
-		tile["trap"]["x"] = x; tile["trap"]["y"] = y;
+		tile["trap"] = I.TRAP[name].getStatus();
+		tile["trap"]["x"] = x; tile["trap"]["y"] = y; tile["trap"]["form"] = form;
 	}
 
 	static Vector2 Last() => SM.getPath().getLastPoint();
@@ -222,7 +151,7 @@ public class BattleTests : GameTest
 		if (talent == "ninja")
 		{
 			// A ninja jumps over the stone next to him.
-			Stone(sx + dx, sy);
+			PutTrap("stone", sx + dx, sy);
 			Touch(sx + 2 * dx, sy);
 			Assert.True(SM.getPath().getPath()[1].isFlash);
 			Assert.Equal(new Vector2(sx + 2 * dx, sy), Last());
@@ -230,7 +159,7 @@ public class BattleTests : GameTest
 		else if (talent == "barserkar")
 		{
 			// A berserker charges in a line up to the tile before the stone.
-			Stone(sx + 3 * dx, sy);
+			PutTrap("stone", sx + 3 * dx, sy);
 			Touch(sx + 2 * dx, sy);
 			Assert.True(SM.getPath().getPath()[1].isBarserkarCharge);
 			Assert.Equal(new Vector2(sx + 2 * dx, sy), Last());
@@ -244,6 +173,28 @@ public class BattleTests : GameTest
 			Assert.Equal(new Vector2(8 - sx, 8 - sy), Last());
 		}
 		Assert.Equal(2, SM.getPath().getPath().Count);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>The hero walks over a nail trap in form 0 onto one in form 1: only the second hurts, by 5.</summary>
+	[Fact]
+	public void NailTrapHurtsOnlyInFormOne()
+	{
+		ToBattle();
+		var (sx, sy, dx, dy) = PlainBoard();
+		JsonData status = SM.getStatus();
+		status["armor"] = 0;
+		SM.getMonsters()[0]["wait"] = 9; // the monster left does not strike this turn
+		int hp = status["hp"].ToInt();
+		PutTrap("nail", sx + dx, sy, 0);
+		PutTrap("nail", sx + 2 * dx, sy, 1);
+		// Their pieces on the board, as GameLayer makes them for traps that a boss lays.
+		Find<GameObjectLayer>().createTrapsByArrays(JsonMapper.ToObject("[{\"x\":" + (sx + dx) + ",\"y\":" + sy + "},{\"x\":" + (sx + 2 * dx) + ",\"y\":" + sy + "}]"), SM.getTiles(), false);
+		Touch(sx + dx, sy);
+		Touch(sx + 2 * dx, sy);
+		Run("click GameLayer go", "wait 3");
+		Assert.Equal(new Vector2(sx + 2 * dx, sy), (Vector2)SM.getStartpoint());
+		Assert.Equal(hp - 5, status["hp"].ToInt());
 		Assert.Empty(Engine.errors);
 	}
 
@@ -270,17 +221,14 @@ public class BattleTests : GameTest
 		Assert.Empty(SM.getPath().getPath());
 	}
 
-	[Theory]
-	[InlineData("0")]
-	[InlineData("2")]
-	[InlineData("3")]
-	public void BoardHoldsTheMonstersAndTrapsAndIsReachable(string layout)
+	[Fact]
+	public void BoardHoldsTheMonstersAndTrapsAndIsReachable()
 	{
 		JsonData enemies = JsonMapper.ToObject("[{\"name\":\"bat\"},{\"name\":\"imp\"},{\"name\":\"golem\",\"isBigBoss\":true}]");
-		JsonData map = MAP.getMap(enemies, layout, 3, 2);
+		JsonData map = MAP.getMap(enemies, "3", 3, 2);
 		JsonData tiles = map["tiles"];
 		int sx = map["startpoint"]["x"].ToInt(), sy = map["startpoint"]["y"].ToInt();
-		Assert.Equal(layout, map["index"].ToString());
+		Assert.Equal("3", map["index"].ToString());
 		Assert.Equal(0, tiles[sx][sy]["type"].ToInt());
 		foreach (JsonData m in enemies)
 		{

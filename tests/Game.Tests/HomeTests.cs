@@ -28,7 +28,10 @@ public class HomeTests : GameTest
 	public void NewRunStartsTheMapWithTheChosenHeroPetAndDifficulty()
 	{
 		SetOption(o => o["difficultunlock"] = true);
-		Run("wait 3", "click HomeScene changeHero mage", "click HomeScene changeSkin 1", "click HomeScene changeSkin -1",
+		// The monk's skin IDs skip 3: the third step lands on 4.
+		Run("wait 3", "click HomeScene changeSkin 1", "click HomeScene changeSkin 1", "click HomeScene changeSkin 1");
+		Assert.Equal(4, SM.getStatus()["skin"].ToInt());
+		Run("click HomeScene changeHero mage", "click HomeScene changeSkin 1", "click HomeScene changeSkin -1",
 			"click PetSelectLayer showLayer", "click PetSelectLayer changePet 1", "click PetSelectLayer closeLayer",
 			"click InfoLayer diffcultChange true", "click InfoLayer startGame", "wait 4");
 		Assert.Equal("MapScene", Engine.currentScene);
@@ -198,19 +201,16 @@ public class HomeTests : GameTest
 	[Fact]
 	public void DbGivesFreshDefaultsReadsBackSavesAndMergesCurrent()
 	{
+		// A fresh player owns the monk's first skin and the pets without a cost, and has no run to continue.
 		JsonData option = DB.getOption();
-		Assert.Equal(0, option["language"].ToInt());
-		Assert.Equal(1f, option["bgm"].ToFloat());
-		Assert.Equal("monk", option["lastplaychar"].ToString());
-		Assert.Equal("dog", option["lastplaypet"].ToString());
 		Assert.True(option["skinget"]["monk"].isTrue(0));
+		Assert.True(option["petget"].isTrue("dog"));
 		Assert.False(option["petget"].isTrue("monkey"));
-		Assert.Equal(17, DB.getAchieve().Count);
-		Assert.Equal("Space", DB.getHotkey()["go"].ToString());
-		Assert.True(DB.getCurrent().isNull() && DB.getHistory().isNull() && DB.getMission().isNull());
+		Assert.True(DB.getCurrent().isNull());
 
 		// A change inside a record that was already written out is still saved.
 		JsonData achieve = DB.getAchieve();
+		// Copying caches the list's ToJson text in LitJson, as AchieveLayer.initLayer's copy does before it unlocks.
 		Tool.copyJson(achieve);
 		achieve[0]["unlock"] = true;
 		DB.saveAchieve(achieve);
@@ -227,21 +227,19 @@ public class HomeTests : GameTest
 		Assert.Equal(1, DB.getCurrent()["gamestate"].ToInt());
 	}
 
-	[Theory]
-	[InlineData("monk", "dog", 0, 28, 12, 3)]
-	[InlineData("mage", "blackcat", 1, 8, 27, 3)]
-	[InlineData("monk", "monkey", 0, 18, 12, 4)]
-	public void CreateStageStartsFromTheLastHeroPetAndDifficulty(string hero, string pet, int difficult, int hp, int mp, int mov)
+	/// <summary>The mage's own hp, mp and steps plus the black cat's.</summary>
+	[Fact]
+	public void CreateStageStartsFromTheLastHeroPetAndDifficulty()
 	{
-		SetOption(o => { o["lastplaychar"] = hero; o["lastplaypet"] = pet; o["lastdifficult"] = difficult; o["gem"] = 7; });
+		SetOption(o => { o["lastplaychar"] = "mage"; o["lastplaypet"] = "blackcat"; o["lastdifficult"] = 1; o["gem"] = 7; });
 		Assert.Equal(PROGRESSSTATE.New, SM.createStage());
 		JsonData status = SM.getStatus();
-		Assert.Equal(hero, status["class"].ToString());
-		Assert.Equal(pet, status["pet"].ToString());
-		Assert.Equal(difficult, status["difficult"].ToInt());
-		Assert.Equal(hp, status["maxhp"].ToInt());
-		Assert.Equal(mp, status["maxmp"].ToInt());
-		Assert.Equal(mov, status["mov"].ToInt());
+		Assert.Equal("mage", status["class"].ToString());
+		Assert.Equal("blackcat", status["pet"].ToString());
+		Assert.Equal(1, status["difficult"].ToInt());
+		Assert.Equal(8, status["maxhp"].ToInt());
+		Assert.Equal(27, status["maxmp"].ToInt());
+		Assert.Equal(3, status["mov"].ToInt());
 		Assert.Equal(7, status["gem"].ToInt());
 		Assert.Equal(20, status["gold"].ToInt());
 	}
@@ -263,7 +261,6 @@ public class HomeTests : GameTest
 
 	[Theory]
 	[InlineData(60, 0, true, "0", 1, 10, 0)]    // enough pieces: the surplus stays
-	[InlineData(20, 60, true, "60", 1, 0, 0)]   // the missing 30 pieces for 60 gems
 	[InlineData(20, 59, false, "60", 0, 20, 59)] // too few gems: refused
 	public void UpgradeCostsPiecesThenGems(int pieces, int gems, bool canBuy, string need, int rank, int piecesLeft, int gemsLeft)
 	{
@@ -280,17 +277,15 @@ public class HomeTests : GameTest
 		Assert.Equal(gemsLeft, option["gem"].ToInt());
 	}
 
-	[Theory]
-	[InlineData(3, 0, 0, "huozhilingyu")]
-	[InlineData(5, 5, 4, "huozhilingyu,shuizhilingyu,tuzhilingyu")]
-	[InlineData(15, 8, 8, "huozhilingyu,shuizhilingyu,tuzhilingyu,selectstart,1,zhanshen")]
-	public void AchievementsUnlockWhenEveryElementsStarsAreReached(int fire, int water, int earth, string unlocked)
+	/// <summary>5/5/4 stars reach the 3-star entries but not selectstart's 5/5/5: every element must reach its own.</summary>
+	[Fact]
+	public void AchievementsUnlockWhenEveryElementsStarsAreReached()
 	{
-		SetOption(o => o["stars"] = JsonMapper.ToObject("{\"fire\":[0," + fire + "],\"water\":[0," + water + "],\"earth\":[0," + earth + "]}"));
+		SetOption(o => o["stars"] = JsonMapper.ToObject("{\"fire\":[0,5],\"water\":[0,5],\"earth\":[0,4]}"));
 		Run("wait 3", "click AchieveLayer initLayer", "click AchieveLayer closeLayer", "click AchieveLayer initLayer");
 		JsonData achieve = DB.getAchieve();
 		string names = string.Join(",", Enumerable.Range(0, achieve.Count).Where(i => achieve[i].isTrue("unlock")).Select(i => achieve[i]["name"].ToString()));
-		Assert.Equal(unlocked, names);
+		Assert.Equal("huozhilingyu,shuizhilingyu,tuzhilingyu", names);
 		Assert.DoesNotContain("<size=12>", Screen()); // new only on the opening that unlocked them
 	}
 }

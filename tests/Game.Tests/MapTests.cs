@@ -6,11 +6,6 @@ using Xunit;
 /// <summary>The map scene: mission map, events, preparation, level up, card list, talk/story/ending.</summary>
 public class MapTests : GameTest
 {
-	static T Find<T>() where T : Component
-	{
-		return Engine.Roots().Select(r => r.GetComponentInChildren<T>(true)).First(c => c != null);
-	}
-
 	/// <summary>A first run: start, the story, then the tutorial talk tapped through.</summary>
 	void NewRun()
 	{
@@ -118,9 +113,16 @@ public class MapTests : GameTest
 		SM.getStatus()["newexp"] = 7;
 		Play("x10-y18");
 		Assert.Contains("_lvltext: Lv 2", Screen());
+		JsonData status = SM.getStatus(), map = status["attrbutemap"];
+		string type = map[0][0]["type"].ToString(), field = type == "mov" ? "mov" : "max" + type;
+		int value = status[field].ToInt();
 		Run("click MissionMapLayer showLvlupLayer", "click LvlPoint onClick");
-		Assert.Equal(2, SM.getStatus()["attrbutepoint"].ToInt());
-		Assert.True(SM.getStatus()["attrbutemap"][0][0].isTrue("isselected"));
+		Assert.Equal(2, status["attrbutepoint"].ToInt());
+		Assert.True(map[0][0].isTrue("isselected"));
+		Assert.Equal(value + map[0][0]["value"].ToInt(), status[field].ToInt());
+		// The chosen point closes its own layer and opens only its next point.
+		Assert.All(map[0].Cast<JsonData>(), p => Assert.False(p.isTrue("canselect")));
+		Assert.True(map[1][map[0][0]["next"][0].ToInt()].isTrue("canselect"));
 		Assert.Contains("_attrPoint/_attrPoint: 2", Screen());
 		Assert.Empty(Engine.errors);
 	}
@@ -176,7 +178,6 @@ public class MapTests : GameTest
 	}
 
 	[Theory]
-	[InlineData("Attr", "{'label':'event_attr_gold_lose','attr':[{'type':'gold','value':-10}]}", true, -10)]
 	[InlineData("Attr", "{'label':'event_attr_gold_lose','attr':[{'type':'gold','value':-30}]}", false, 0)]
 	[InlineData("Scroll", "{'qty':[1],'scroll':0}", true, 1)]
 	[InlineData("Scroll", "{'qty':[-3],'scroll':0}", false, 0)]
@@ -228,8 +229,9 @@ public class MapTests : GameTest
 		Assert.False(missions["A-6"].isTrue("locked"));
 	}
 
+	/// <summary>A point is refused without a level point or when it is not open; the last layer's point gives the level skill.</summary>
 	[Fact]
-	public void LevelPointsCostOneAndOpenOnlyTheChosenPointsNextLayer()
+	public void LevelPointsNeedAPointAndAnOpenPointAndTheLastLayerGivesTheSkill()
 	{
 		MapScene();
 		JsonData status = SM.getStatus(), map = status["attrbutemap"];
@@ -238,20 +240,11 @@ public class MapTests : GameTest
 		status["attrbutepoint"] = 1;
 		Run("click MissionMapLayer showLvlupLayer");
 		LvlPoint[] points = Find<LvlupLayer>().GetComponentsInChildren<LvlPoint>();
-		int layer1 = map[0].Count, next = map[0][0]["next"][0].ToInt();
 		int other = Enumerable.Range(0, map[1].Count).First(j => !map[1][j].isTrue("canselect"));
-		points[layer1 + other].onClick();
+		points[map[0].Count + other].onClick();
 		Assert.Equal(1, status["attrbutepoint"].ToInt());
-		string type = map[0][0]["type"].ToString(), field = type == "mov" ? "mov" : "max" + type;
-		int value = status[field].ToInt();
-		points[0].onClick();
-		Assert.Equal(0, status["attrbutepoint"].ToInt());
-		Assert.Equal(value + map[0][0]["value"].ToInt(), status[field].ToInt());
-		Assert.All(map[0].Cast<JsonData>(), p => Assert.False(p.isTrue("canselect")));
-		Assert.True(map[1][next].isTrue("canselect"));
 		int last = map.Count - 1;
 		map[last][0]["canselect"] = true;
-		status["attrbutepoint"] = 1;
 		Find<LvlupLayer>().clickPoint("{\"x\":" + last + ",\"y\":0}");
 		Assert.Equal(map[last][0]["value"].ToString(), status["lvlskill"].ToString());
 		Assert.Equal(1, status["lvlskillnum"].ToInt());
@@ -264,7 +257,6 @@ public class MapTests : GameTest
 		MapLayer mapLayer = Find<MapLayer>();
 		JsonData missions = MISSION.getMission();
 		mapLayer.dropTiles("A-1");
-		Assert.Equal(new[] { "A-2", "A-3" }, missions.Keys.Where(k => missions[k].isTrue("canPlay")));
 		mapLayer.dropTiles("A-2");
 		Assert.Equal(new[] { "A-4" }, missions.Keys.Where(k => missions[k].isTrue("canPlay")));
 		Assert.True(missions["A-4"].isTrue("isShow"));

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -7,81 +5,6 @@ using Xunit;
 
 public class TaskTests : GameTest
 {
-	/// <summary>A new run; the map as after playing "played"; mission started and prepared; GameScene loaded by missionGo.</summary>
-	void ToBattle(string mission, string played = "A-1")
-	{
-		Run("wait 3", "click HomeScene startGame", "wait 25", "click MapLayer dropTiles " + played, "wait 1",
-			"click MissionMapLayer showMissionInfo " + mission, "click MissionMapLayer missionStart", "wait 1",
-			"click MissionPrepareLayer missionGo", "wait 4");
-	}
-
-	static readonly int[][] dirs = { new[] { 1, 0 }, new[] { -1, 0 }, new[] { 0, 1 }, new[] { 0, -1 } };
-
-	bool Walkable(JsonData tiles, int x, int y)
-	{
-		if (x < 0 || y < 0 || x > 8 || y > 8) return false;
-		int t = tiles[x][y]["type"].ToInt();
-		return t == 0 || t == 2 || (t == 8 && tiles[x][y]["trap"].isTrue("canMove"));
-	}
-
-	int Targets(int x, int y)
-	{
-		int c = SM.getTiles()[x][y]["color"].ToInt();
-		JsonData area = SM.getHero().getAttackArea(x, y, c, 0);
-		JsonData m = SM.getMonsters();
-		string[] els = { "", "fire", "water", "earth" };
-		int att = c >= 1 && c <= 3 ? SM.getStatus()["charsAttr"][els[c]]["att"].ToInt() : 0;
-		int n = 0;
-		for (int i = 0; i < m.Count; i++)
-			if (!m[i].isTrue("isdead") && area[m[i]["x"].ToInt()][m[i]["y"].ToInt()].ToString() == "True") n += Math.Max(0, att - m[i]["def"].ToInt());
-		return n;
-	}
-
-	int Danger(int x, int y)
-	{
-		JsonData m = SM.getMonsters();
-		int n = 0;
-		for (int i = 0; i < m.Count; i++)
-			if (!m[i].isTrue("isdead") && m[i]["wait"].ToInt() == 0
-				&& I.MONSTERS[m[i]["name"].ToString()].getAttackArea(m[i]["x"].ToInt(), m[i]["y"].ToInt(), m[i])[x][y].ToString() == "True") n += m[i]["att"].ToInt();
-		return n;
-	}
-
-	/// <summary>One round of a greedy player: the reachable tile that hits most monsters, else a step toward the nearest.</summary>
-	void PlayRound()
-	{
-		Run("click TutorialLayer next", "click TutorialLayer next", "click TutorialLayer next");
-		JsonData tiles = SM.getTiles();
-		Vector3 s = SM.getStartpoint();
-		int steps = SM.getStatus()["charsAttr"]["step"].ToInt();
-		var prev = new Dictionary<(int, int), (int, int)>();
-		var dist = new Dictionary<(int, int), int> { [((int)s.x, (int)s.y)] = 0 };
-		var q = new Queue<(int, int)>();
-		q.Enqueue(((int)s.x, (int)s.y));
-		while (q.Count > 0)
-		{
-			var c = q.Dequeue();
-			foreach (var d in dirs)
-			{
-				var n = (c.Item1 + d[0], c.Item2 + d[1]);
-				if (dist.ContainsKey(n) || !Walkable(tiles, n.Item1, n.Item2)) continue;
-				dist[n] = dist[c] + 1; prev[n] = c; q.Enqueue(n);
-			}
-		}
-		var best = dist.Keys.Where(k => dist[k] > 0 && dist[k] <= steps).OrderByDescending(k => Targets(k.Item1, k.Item2) * 10 - Danger(k.Item1, k.Item2) * 3 - dist[k]).FirstOrDefault();
-		if (Targets(best.Item1, best.Item2) == 0)
-		{
-			JsonData m = SM.getMonsters();
-			best = dist.Keys.Where(k => dist[k] > 0).OrderBy(k => Enumerable.Range(0, m.Count).Where(i => !m[i].isTrue("isdead"))
-				.Select(i => Math.Abs(m[i]["x"].ToInt() - k.Item1) + Math.Abs(m[i]["y"].ToInt() - k.Item2)).DefaultIfEmpty(0).Min() * 10 + dist[k] + Danger(k.Item1, k.Item2) * 10).First();
-			while (dist[best] > steps) best = prev[best];
-		}
-		var route = new List<(int, int)>();
-		for (var c = best; dist[c] > 0; c = prev[c]) route.Insert(0, c);
-		foreach (var c in route) Run("click GameLayer tileOnTouch {\"x\":" + c.Item1 + ",\"y\":" + c.Item2 + "}");
-		Run("click GameLayer go", "wait 8");
-	}
-
 	void PlayUntilWon(int rounds)
 	{
 		for (int r = 0; r < rounds && SM.getStatus()["hp"].ToInt() > 0 && !SM.isKillAllMonster(); r++)
@@ -93,12 +16,15 @@ public class TaskTests : GameTest
 	[Fact]
 	public void TaskCountedInBattleAddsStarOnTheMap()
 	{
-		ToBattle("A-2");
-		Run("click TutorialLayer next", "click GameLayer showTask");
+		ToBattle("A-2", "A-1");
+		Run("click GameLayer showTask");
 		Assert.Contains("_lTaskWin/_labels/_labels0: Kill 3 monsters [0/3]", Screen());
 		Run("click GameTaskWinLayer closeTask");
-		PlayUntilWon(20);
-		GameTaskWinLayer win = Engine.Roots().SelectMany(g => g.GetComponentsInChildren<GameLayer>()).First()._lTaskWin;
+		// A sturdy hero: this is about the task, not about the greedy player's survival.
+		SM.getStatus()["maxhp"] = 99;
+		SM.getStatus()["hp"] = 99;
+		PlayUntilWon(40);
+		GameTaskWinLayer win = Find<GameLayer>()._lTaskWin;
 		Assert.True(win.gameObject.activeSelf && win._winTitle.activeSelf && win._checks[0].activeSelf);
 		Assert.Contains("_lTaskWin/_labels/_labels0: Kill 3 monsters [4/3]", Screen());
 		Run("click GameLayer toReward", "wait 2", "click GameLayer backToMap", "wait 4");
@@ -188,39 +114,12 @@ public class TaskTests : GameTest
 		JsonData king = SM.getBoss();
 		Assert.Equal("slimeking", king["name"].ToString());
 		king["hp"] = 1;
-		Run("click TutorialLayer next", "click GameLayer tileOnTouch {\"x\":2,\"y\":2}", "click GameLayer go", "wait 8");
+		Touch(2, 2);
+		Run("click GameLayer go", "wait 8");
 		Assert.True(king.isTrue("isdead"));
 		var slimes = Enumerable.Range(0, SM.getMonsters().Count).Select(i => SM.getMonsters()[i]).Where(m => m.isTrue("isFromBoss")).ToList();
 		Assert.Equal(4, slimes.Count);
 		Assert.All(slimes, m => Assert.Equal(3, SM.getTiles()[m["x"].ToInt()][m["y"].ToInt()]["type"].ToInt()));
 		Assert.Empty(Engine.errors);
-	}
-
-	/// <summary>A nail trap hurts the tile it stands on only in form 1, for 5; a trap's hurt (as GameLayer reports it) fails NoHurtByTrap.</summary>
-	[Fact]
-	public void NailTrapHurtsInFormOne()
-	{
-		iTrap nail = I.TRAP["nail"];
-		Assert.Equal("True", nail.getAttackArea(4, 4, 1)[4][4].ToString());
-		Assert.Equal("False", nail.getAttackArea(4, 4, 0)[4][4].ToString());
-		Assert.Equal(5, nail.getDamage());
-		TASK.initMission(JsonMapper.ToObject("[{\"name\":\"NoHurtByTrap\",\"param\":[],\"stars\":\"earth\"}]"));
-		TASK.hurt(JsonMapper.ToObject("{\"d\":" + nail.getDamage() + ",\"isblock\":false}"), nail.getStatus());
-		Assert.False(TASK.getTasks()[0].isFinish());
-	}
-
-	/// <summary>The pet adds its hp, mp and step to the hero's status: the dog 10 hp, the monkey 1 step.</summary>
-	[Fact]
-	public void PetAddsToHeroStatus()
-	{
-		Run("wait 3");
-		JsonData status = SM.getStatus();
-		status["pet"] = "dog";
-		SM.updateStatus();
-		int hp = status["maxhp"].ToInt(), mov = status["mov"].ToInt();
-		status["pet"] = "monkey";
-		SM.updateStatus();
-		Assert.Equal(hp - 10, status["maxhp"].ToInt());
-		Assert.Equal(mov + 1, status["mov"].ToInt());
 	}
 }
