@@ -155,11 +155,11 @@ public static class ExtensionMethods
     }
 
     /// <summary>
-    /// Index form: false when key is past the end of the array.
+    /// Index form: false when key is outside the array.
     /// </summary>
     public static bool isNotNull(this JsonData json, int key)
     {
-        return json.Count > key && json[key] != null;
+        return key >= 0 && json.Count > key && json[key] != null;
     }
 
     public static JsonData get(this JsonData json, string key)

@@ -243,8 +243,9 @@ public class MapLayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Places a genie of a random service on a mission that can be played next, other than the
-    /// tile named. It goes into status nextcardget, which the service layers clear once it is used.
+    /// Places a genie of a random service on a mission with a battle that can be played next, other
+    /// than the tile named: only a battle's return (checkGenie) lets it talk. It goes into status
+    /// nextcardget, which the service layers clear once it is used.
     /// </summary>
     public void randomNextGenie(string tilename)
     {
@@ -252,7 +253,8 @@ public class MapLayer : MonoBehaviour
         List<string> tiles = new List<string>();
         foreach (string key in missions.Keys)
         {
-            if (missions[key].isTrue("canPlay") && _missionTiles[key] != tilename)
+            if (missions[key].isTrue("canPlay") && _missionTiles[key] != tilename
+                && (missions[key].isNotNull("battle") || missions[key].isNotNull("battles")))
             {
                 tiles.Add(_missionTiles[key]);
             }

@@ -176,6 +176,21 @@ public class BattleTests : GameTest
 		Assert.Empty(Engine.errors);
 	}
 
+	/// <summary>Ice on the board's edge: the hero steps onto it towards the edge and the route stops on the ice.</summary>
+	[Fact]
+	public void IceSlideStopsAtTheBoardsEdge()
+	{
+		ToBattle();
+		var (sx, sy, dx, dy) = PlainBoard();
+		SM.getStatus()["charsAttr"]["step"] = 9;
+		int ex = dx > 0 ? 0 : 8;
+		Assert.NotEqual(ex, sx);
+		PutTrap("ice", ex, sy);
+		for (int x = sx - dx; x != ex - dx; x -= dx) Touch(x, sy);
+		Assert.Equal(new Vector2(ex, sy), Last());
+		Assert.Empty(Engine.errors);
+	}
+
 	/// <summary>The hero walks over a nail trap in form 0 onto one in form 1: only the second hurts, by 5.</summary>
 	[Fact]
 	public void NailTrapHurtsOnlyInFormOne()

@@ -136,7 +136,7 @@ public class TradeTests : GameTest, IDisposable
 		NoErrors();
 	}
 
-	/// <summary>The genie stands on a mission opened after A-1; the battle's return there (checkGenie) lets it talk.</summary>
+	/// <summary>The genie stands on a battle mission opened after A-1; the battle's return there (checkGenie) lets it talk.</summary>
 	[Theory]
 	[InlineData(0)]
 	[InlineData(1)]
@@ -159,6 +159,10 @@ public class TradeTests : GameTest, IDisposable
 			Assert.Equal(1 + System.Math.Max(SM.getStatus()["maxhp"].ToInt() * 15 / 100, 3), SM.getStatus()["hp"].ToInt());
 		Assert.Equal(20, SM.getStatus()["gold"].ToInt());
 		Assert.Equal(1, SM.getCareer()["cardget"].ToInt());
+		// A genie stands only on a mission with a battle: never on the shop A-3, which ends without checkGenie.
+		for (int i = 0; i < 8; i++) Run("click MapLayer randomNextGenie x0-y0");
+		foreach (JsonData g in SM.getStatus()["nextcardget"])
+			Assert.True(MISSION.getMission()[Map.getMap()[g["tile"].ToString()]["mission"].ToString()].isNotNull("battle"));
 		NoErrors();
 	}
 
