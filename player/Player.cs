@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -183,6 +184,32 @@ public static class Player
 	{
 		output.WriteLine("scene: " + Engine.currentScene);
 		foreach (GameObject root in Engine.Roots()) Dump(root.transform, root.name, output);
+		if (Engine.currentScene == "GameScene" && SM.getTiles() != null) Board(output);
+	}
+
+	/// <summary>The battle board from the game's state, a row a line from y 8 down to 0, x 0..8 across: H the hero,
+	/// M a live monster, T a trap, 1-3 a tile's colour (fire, water, earth), . otherwise.</summary>
+	static void Board(TextWriter output)
+	{
+		JsonData tiles = SM.getTiles();
+		char[,] cells = new char[9, 9];
+		for (int x = 0; x < 9; x++)
+			for (int y = 0; y < 9; y++)
+			{
+				int color = tiles[x][y].isNotNull("color") ? tiles[x][y]["color"].ToInt() : 0;
+				cells[x, y] = tiles[x][y]["type"].ToInt() == 8 ? 'T' : color >= 1 && color <= 3 ? (char)('0' + color) : '.';
+			}
+		foreach (JsonData m in SM.getMonsters())
+			if (!m.isTrue("isdead")) cells[m["x"].ToInt(), m["y"].ToInt()] = 'M';
+		Vector3 hero = SM.getStartpoint();
+		cells[(int)hero.x, (int)hero.y] = 'H';
+		output.WriteLine("board x: 012345678");
+		for (int y = 8; y >= 0; y--)
+		{
+			char[] row = new char[9];
+			for (int x = 0; x < 9; x++) row[x] = cells[x, y];
+			output.WriteLine("board y" + y + ": " + new string(row));
+		}
 	}
 
 	static void Dump(Transform t, string path, TextWriter output)
