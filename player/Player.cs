@@ -192,24 +192,22 @@ public static class Player
 	static void Board(TextWriter output)
 	{
 		JsonData tiles = SM.getTiles();
-		char[,] cells = new char[9, 9];
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
+		char[][] rows = new char[9][];
+		for (int y = 0; y < 9; y++)
+		{
+			rows[y] = new char[9];
+			for (int x = 0; x < 9; x++)
 			{
 				int color = tiles[x][y].isNotNull("color") ? tiles[x][y]["color"].ToInt() : 0;
-				cells[x, y] = tiles[x][y]["type"].ToInt() == 8 ? 'T' : color >= 1 && color <= 3 ? (char)('0' + color) : '.';
+				rows[y][x] = tiles[x][y]["type"].ToInt() == 8 ? 'T' : color >= 1 && color <= 3 ? (char)('0' + color) : '.';
 			}
-		foreach (JsonData m in SM.getMonsters())
-			if (!m.isTrue("isdead")) cells[m["x"].ToInt(), m["y"].ToInt()] = 'M';
-		Vector3 hero = SM.getStartpoint();
-		cells[(int)hero.x, (int)hero.y] = 'H';
-		output.WriteLine("board x: 012345678");
-		for (int y = 8; y >= 0; y--)
-		{
-			char[] row = new char[9];
-			for (int x = 0; x < 9; x++) row[x] = cells[x, y];
-			output.WriteLine("board y" + y + ": " + new string(row));
 		}
+		foreach (JsonData m in SM.getMonsters())
+			if (!m.isTrue("isdead")) rows[m["y"].ToInt()][m["x"].ToInt()] = 'M';
+		Vector3 hero = SM.getStartpoint();
+		rows[(int)hero.y][(int)hero.x] = 'H';
+		output.WriteLine("board x: 012345678");
+		for (int y = 8; y >= 0; y--) output.WriteLine("board y" + y + ": " + new string(rows[y]));
 	}
 
 	static void Dump(Transform t, string path, TextWriter output)
