@@ -459,7 +459,7 @@ public class CM
 		// After each pick the candidates are rebuilt to exclude any card whose type and element
 		// pair is already equipped. Filling stops at num or when no candidate remains.
 		while (mustequipIndex.Count < num && tempArr.Count > 0) {
-			JsonData index = tempArr [UnityEngine.Random.Range (0, tempArr.Count - 1)];
+			JsonData index = tempArr [UnityEngine.Random.Range (0, tempArr.Count)];
 			mustequipIndex.Add (index);
 			tempArr = getNextRandomIndexArray (cards, canequipIndex, mustequipIndex);
 		}
@@ -558,7 +558,7 @@ public class CM
 		// candidates.
 		for (int n = 0; n < 4; n++) {
 			if (canesleectIndex.Count > 0) {
-				int key = UnityEngine.Random.Range (0, canesleectIndex.Count - 1);
+				int key = UnityEngine.Random.Range (0, canesleectIndex.Count);
 				newList.Add (canesleectIndex [key]);
 				canesleectIndex.RemoveAt (key);
 			}

@@ -253,6 +253,18 @@ public class TradeTests : GameTest, IDisposable
 			JsonData changed = CM.randomChangeCard(pool, old);
 			Assert.True(changed["rank"].ToInt() >= 1 && changed.isTrue("hasup") && changed["name"].ToString() != "liehuo");
 		}
+		// Each candidate can be drawn, the list's last too: offered in place of a card, or equipped.
+		JsonData hand = JsonMapper.ToObject("[]");
+		foreach (string name in new[] { "huozhijiyi", "shuizhijiyi", "tuzhijiyi", "liehuo", "douqijiyi" }) hand.Add(CM.getOneNewCard(name));
+		var offered = new System.Collections.Generic.HashSet<int>();
+		var equipped = new System.Collections.Generic.HashSet<string>();
+		for (int n = 0; n < 20; n++)
+		{
+			foreach (JsonData i in CM.randomChangeCards(hand, 0, JsonMapper.ToObject("[]"))) offered.Add(i.ToInt());
+			equipped.Add(CM.randomEquipCard(Tool.copyJson(hand), 1)["equip"][0]["name"].ToString());
+		}
+		Assert.Equal(5, offered.Count);
+		Assert.Equal(5, equipped.Count);
 	}
 
 	/// <summary>A suit's bonus comes with two different members; two copies of one member are not a suit.</summary>
