@@ -236,7 +236,6 @@ public class EventLayer : MonoBehaviour
 	public void continueByService(){
 		// Resumes after a service layer, using the option index saved by selectOption.
 		JsonData o = _currentEvent[_j]["option"][_optionIndex];
-		optionResult(o);
 		if(o.isNotNull("next")){
 			_j = o["next"].ToInt();
 			showDialog();
