@@ -8,7 +8,7 @@ public static class ExtensionMethods
 {
     /// <summary>
     /// Fades every active Image, Text and SpriteRenderer on this transform and below it; inactive
-    /// children are not found by GetComponentsInChildren and are left as they are.
+    /// children are left as they are, except texts switched off here earlier, which a fade in shows.
     /// </summary>
     public static void DOFadeWithChildren(this Transform trans, float endValue, float duration)
     {
@@ -20,11 +20,21 @@ public static class ExtensionMethods
                 images[i].DOFade(endValue, duration);
             }
         }
-        Text[] texts = trans.GetComponentsInChildren<Text>();
+        Text[] texts = trans.GetComponentsInChildren<Text>(true);
         if (texts != null && texts.Length > 0)
         {
             for (int i = 0; i < texts.Length; i++)
             {
+                if (!texts[i].gameObject.activeInHierarchy)
+                {
+                    // An inactive text cannot run a coroutine, so its delay runs as a tween.
+                    if (endValue > 0 && isSwitchedOffText(texts[i], trans))
+                    {
+                        Text hidden = texts[i];
+                        DOVirtual.DelayedCall(duration / 2, delegate { hidden.gameObject.SetActive(true); }, false);
+                    }
+                    continue;
+                }
                 // Only texts on the default UI material are faded. Any other text is switched on
                 // or off at half the duration instead, on when endValue is above zero.
                 if (texts[i].material.name.Equals("Default UI Material"))
@@ -103,11 +113,19 @@ public static class ExtensionMethods
                 images[i].color = new Color32(color.r, color.g, color.b, newAlpha);
             }
         }
-        Text[] texts = trans.GetComponentsInChildren<Text>();
+        Text[] texts = trans.GetComponentsInChildren<Text>(true);
         if (texts != null && texts.Length > 0)
         {
             for (int i = 0; i < texts.Length; i++)
             {
+                if (!texts[i].gameObject.activeInHierarchy)
+                {
+                    if (alpha > 0 && isSwitchedOffText(texts[i], trans))
+                    {
+                        texts[i].gameObject.SetActive(true);
+                    }
+                    continue;
+                }
                 if (texts[i].material.name.Equals("Default UI Material"))
                 {
                     Color32 color = texts[i].color;
@@ -147,6 +165,13 @@ public static class ExtensionMethods
                 sprites[i].color = new Color32(color.r, color.g, color.b, newAlpha);
             }
         }
+    }
+
+    private static bool isSwitchedOffText(Text text, Transform root)
+    {
+        Transform parent = text.transform.parent;
+        return !text.material.name.Equals("Default UI Material") && !text.gameObject.activeSelf
+            && text.transform != root && parent != null && parent.gameObject.activeInHierarchy;
     }
 
     public static bool isNotNull(this JsonData json, string key)

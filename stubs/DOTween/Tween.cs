@@ -1,6 +1,7 @@
-// Stands in for DOTween (Demigiant's tweening library, DG.Tweening): the tween types, DOTween.Sequence()
-// and the settings that src/ calls (SetDelay, SetEase, SetLoops, Append). Tweens advance on the Unity
-// stand-in's frame clock (UnityEngine.Engine.onFrame); a tween whose target is destroyed stops.
+// Stands in for DOTween (Demigiant's tweening library, DG.Tweening): the tween types, DOTween.Sequence(),
+// DOVirtual.DelayedCall and the settings that src/ calls (SetDelay, SetEase, SetLoops, Append). Tweens
+// advance on the Unity stand-in's frame clock (UnityEngine.Engine.onFrame); a tween whose target is
+// destroyed stops.
 using System;
 using System.Collections.Generic;
 
@@ -262,6 +263,41 @@ namespace DG.Tweening
 		internal override void ResetLoop()
 		{
 			index = 0;
+		}
+	}
+
+	public delegate void TweenCallback();
+
+	public static class DOVirtual
+	{
+		// A tween with no target: it waits out delay, calls back once and ends. The stand-in's
+		// clock has no time scale, so ignoreTimeScale changes nothing.
+		public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+		{
+			return DOTween.Add(new DelayedCallback { callback = callback }).SetDelay(delay);
+		}
+	}
+
+	class DelayedCallback : Tween
+	{
+		internal TweenCallback callback;
+
+		internal override void Startup()
+		{
+			callback();
+		}
+
+		internal override float AdvanceLoop(float dt)
+		{
+			return dt;
+		}
+
+		internal override void RewindValues()
+		{
+		}
+
+		internal override void ResetLoop()
+		{
 		}
 	}
 
