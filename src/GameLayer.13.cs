@@ -178,7 +178,7 @@ public partial class GameLayer : MonoBehaviour {
 		if(newMonsters.Count > 0) {	//新增怪物受精英怪加成
 			for(int n = 0; n < newMonsters.Count; n++) {
 				for(int xx = 0; xx < monsters.Count; xx++) {
-					if(n != xx && !monsters[xx].isTrue("isdead") && monsters[xx]["elitetype"].ToInt() != ELITETYPE.normal) {
+					if(!monsters[xx].isTrue("isdead") && monsters[xx]["elitetype"].ToInt() != ELITETYPE.normal) {
 						if(monsters[xx]["elitetype"].ToInt() != ELITETYPE.defence) {
 							newMonsters[n]["att"] = newMonsters[n]["att"].ToInt() + 1;
 						}
