@@ -869,7 +869,7 @@ if (SM.isNewPassive("huoyanxuanwo", nowx, nowy) || SM.isNewPassive("huoyanxuanwo
 if (heroAttacks.Count > 0) {
 for(int i = 0;i < heroAttacks.Count; i++) {
 LitJson.JsonData lArr = heroAttacks[i];
-if (ExtensionMethods.ToInt(lArr["target"]) != -1) {
+if (ExtensionMethods.ToInt(lArr["target"]) >= 0) {
 int att = ExtensionMethods.ToInt(istatus["charsAttr"][GC.elementName[ExtensionMethods.ToInt(SM.getTiles()[nowx][nowy]["color"])]]["att"]);
 int def = ExtensionMethods.ToInt(monsters[ExtensionMethods.ToInt(lArr["target"])]["def"]);
 int plus = 3;

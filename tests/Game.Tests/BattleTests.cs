@@ -213,6 +213,22 @@ public class BattleTests : GameTest
 		Assert.Empty(Engine.errors);
 	}
 
+	/// <summary>A mage's Fire Vortex step on red strikes its whole column, a stone there too; the passive reads only monster hits.</summary>
+	[Fact]
+	public void FireVortexStepBesideAStone()
+	{
+		ToBattle();
+		var (sx, sy, dx, dy) = PlainBoard();
+		SM.getStatus()["class"] = "mage";
+		SM.getStatus()["passive"]["fire"] = JsonMapper.ToObject("[\"huoyanxuanwo\"]");
+		PutTrap("stone", sx + dx, sy + dy);
+		Find<GameObjectLayer>().createTrapsByArrays(JsonMapper.ToObject("[{\"x\":" + (sx + dx) + ",\"y\":" + (sy + dy) + "}]"), SM.getTiles(), false);
+		Touch(sx + dx, sy);
+		Run("click GameLayer go", "wait 3");
+		Assert.Equal(new Vector2(sx + dx, sy), (Vector2)SM.getStartpoint());
+		Assert.Empty(Engine.errors);
+	}
+
 	[Fact]
 	public void MoveFinishStartsTheNextTurnWhereTheRouteEnded()
 	{
