@@ -726,7 +726,7 @@ public partial class GameLayer : MonoBehaviour
             {
                 for (int j = 0; j < monsters.Count; j++)
                 {
-                    if (i == j || monsters[j].isTrue("isdead")) continue;
+                    if (monsters[j].isTrue("isdead")) continue;
                     if (monsters[j]["elitetype"].ToInt() != ELITETYPE.normal)
                     {
                         if (monsters[j]["elitetype"].ToInt() != ELITETYPE.defence)

@@ -114,11 +114,15 @@ public class TaskTests : GameTest
 		JsonData king = SM.getBoss();
 		Assert.Equal("slimeking", king["name"].ToString());
 		king["hp"] = 1;
+		JsonData elite = SM.getMonsters()[Enumerable.Range(0, 4).First(i => i != SM.getBossNumber() && !SM.getMonsters()[i].isTrue("isdead"))];
+		elite["elitetype"] = ELITETYPE.attack;
 		Touch(2, 2);
 		Run("click GameLayer go", "wait 8");
 		Assert.True(king.isTrue("isdead"));
 		var slimes = Enumerable.Range(0, SM.getMonsters().Count).Select(i => SM.getMonsters()[i]).Where(m => m.isTrue("isFromBoss")).ToList();
 		Assert.Equal(4, slimes.Count);
+		// A living elite's bonus goes to each of the four alike.
+		Assert.Single(slimes.Select(m => m["att"].ToInt() - m["oringinatt"].ToInt()).Distinct());
 		Assert.All(slimes, m => Assert.Equal(3, SM.getTiles()[m["x"].ToInt()][m["y"].ToInt()]["type"].ToInt()));
 		Assert.Empty(Engine.errors);
 	}
