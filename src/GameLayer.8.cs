@@ -380,7 +380,7 @@ public partial class GameLayer : MonoBehaviour
 				{
 					// New slimes get the same stat gains a living elite gives others: +1 att
 					// unless it is a defence elite, +1 def unless it is an attack elite.
-					if (i != j && !monsters[j].isTrue("isdead") && monsters[j]["elitetype"].ToInt() != ELITETYPE.normal)
+					if (!monsters[j].isTrue("isdead") && monsters[j]["elitetype"].ToInt() != ELITETYPE.normal)
 					{
 						
 						if (monsters[j]["elitetype"].ToInt() != ELITETYPE.defence)
