@@ -1320,7 +1320,7 @@ public partial class GameLayer : MonoBehaviour
 										oldDmg = 1;
 										if (SM.isMutant(resultMonsters[attack["target"].ToInt()], "gargoyle"))
 										{
-											newDmg = 0;
+											oldDmg = 0;
 										}
 									}
 									resultMonsters[attack["target"].ToInt()]["tempDmg"] = resultMonsters[attack["target"].ToInt()]["tempDmg"].ToInt() - oldDmg + newDmg;
@@ -1431,7 +1431,7 @@ public partial class GameLayer : MonoBehaviour
 											oldDmg = 1;
 											if (SM.isMutant(resultMonsters[attack["target"].ToInt()], "gargoyle"))
 											{
-												newDmg = 0;
+												oldDmg = 0;
 											}
 										}
 										resultMonsters[attack["target"].ToInt()]["tempDmg"] = resultMonsters[attack["target"].ToInt()]["tempDmg"].ToInt() - oldDmg + newDmg;
