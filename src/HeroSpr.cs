@@ -128,7 +128,7 @@ public class HeroSpr:MonoBehaviour
 		shadow.GetComponent<SpriteRenderer>().sortingOrder=z+shadow.GetComponent<SpriteRenderer>().sortingOrder+_zIndexUp-_zIndex;
 		_hurt.GetComponent<SpriteRenderer>().sortingOrder=z+_hurt.GetComponent<SpriteRenderer>().sortingOrder+_zIndexUp-_zIndex;
 		_scroll.GetComponent<SpriteRenderer>().sortingOrder=z+_scroll.GetComponent<SpriteRenderer>().sortingOrder+_zIndexUp-_zIndex;
-		_zIndex=z;
+		_zIndex=z+_zIndexUp;
 	}
 
 	public void drop()
