@@ -58,10 +58,9 @@ public class LvlupLayer : MonoBehaviour
                     newpoint = Instantiate(skillprefab,_pointnode.transform);
                     if(attrbutemap[i][j].isTrue("isselected")){
                         hasSkillSelected = true;
+                        // The selected skill point sets the text that is shown.
+                        _skillDesc.text = L.getText("lvlupskill_"+attrbutemap[i][j]["value"]);
                     }
-                    // Each skill point overwrites the text, so the last one in the layer is what
-                    // is shown.
-                    _skillDesc.text = L.getText("lvlupskill_"+attrbutemap[i][j]["value"]);
                 }else{
                     newpoint = Instantiate(pointprefab,_pointnode.transform);
                 }
@@ -191,6 +190,7 @@ public class LvlupLayer : MonoBehaviour
                     _lines[x][y][j].GetComponent<Image>().color = Color.white;
             }
         }else{
+            _skillDesc.text = L.getText("lvlupskill_"+attrbutemap[x][y]["value"]);
             _skillDesc.transform.parent.gameObject.SetActive(true);
         }
         this.gameObject.SendMessageUpwards("updateMapUI");
