@@ -160,8 +160,11 @@ public class MissionMapLayer : MonoBehaviour
         SpriteRenderer bp2 = backgroundPic2.GetComponent<SpriteRenderer>();
         bp2.sprite = bg1;
         bp2.color = new Color32(255, 255, 255, 255);
-        GameObject eo = (GameObject)Resources.Load(GC.getEmitter(backgroundIndex));
-        _emitter = Instantiate(eo, transform);
+        if (_emitter == null)
+        {
+            GameObject eo = (GameObject)Resources.Load(GC.getEmitter(backgroundIndex));
+            _emitter = Instantiate(eo, transform);
+        }
         Tool.playBGM(GC.getBgm(backgroundIndex));
     }
 
