@@ -79,7 +79,9 @@ public class Piece : MonoBehaviour
 				return piece;
 			}
 		}
-		return create(touchlayer);
+		piece = create(touchlayer);
+		piece.active = true;
+		return piece;
 	}
 
 	public static Piece create(GameObjectLayer touchlayer)
