@@ -54,10 +54,7 @@ public class StoneInfo : MonoBehaviour
 		{
 			goButton.gameObject.SetActive(true);
 			hint.SetActive(true);
-			if (!flag)
-			{
-				goButton.interactable = false;
-			}
+			goButton.interactable = flag;
 		}
 		else
 		{

@@ -62,7 +62,15 @@ public class MapTests : GameTest
 		NewRun();
 		Play("x10-y18");
 		Play("x12-y15");
+		// Short of stars the button is off; once they are there, it is on again.
+		option["stars"]["fire"][0] = 0;
+		DB.saveOption(option);
 		Run("click MapLayer touchTile x14-y13", "wait 1");
+		Assert.False(Find<StoneInfo>().goButton.interactable);
+		option["stars"]["fire"][0] = 2;
+		DB.saveOption(option);
+		Run("click MapLayer touchTile x14-y13", "wait 1");
+		Assert.True(Find<StoneInfo>().goButton.interactable);
 		Assert.Contains("requireLabels0: 2/1", Screen());
 		Run("click MapLayer removeStone");
 		Assert.True(MISSION.getMission()["A-6"].isTrue("canPlay"));
