@@ -64,8 +64,8 @@ public class orLostCard:iEventOption {
     else {
       str = str + " " + L.getText("event_lostCard");
       for (int i = 0; i < param["card"].Count; i++) {
-        string cardStr = L.getText(param["card"][i]);
-        if (param.isTrue("isUp")) {
+        string cardStr = L.getText(param["card"][i]["name"].ToString());
+        if (param["card"][i].isTrue("hasup")) {
           cardStr += "+";
         }
         str = str + "「" + cardStr + "」";
