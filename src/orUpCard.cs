@@ -66,7 +66,7 @@ public class orUpCard:iEventOption {
     else {
       str = str + " " + L.getText("event_upCard");
       for (int i = 0; i < param["card"].Count; i++) {
-        string cardStr = L.getText(param["card"][i]);
+        string cardStr = L.getText(param["card"][i]["name"].ToString());
         str = str + "「" + cardStr + "」";
       }
     }
