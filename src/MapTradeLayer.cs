@@ -40,15 +40,15 @@ public class MapTradeLayer : MonoBehaviour
 	public void initLayer(JsonData shopRandom, int level, bool isEnd)
 	{
 		JsonData career = SM.getCareer();
-		List<JsonData> list = new List<JsonData>();
-		list.Add(JsonMapper.ToObject("{ \"png\":\"card/card_copy_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("trade_copycard_name") + "\",\"detail\":\"" + L.getText("trade_copycard_desc") + "\",\"cost\":100,\"type\":\"cardservice\",\"index\":1}"));
+		List<JsonData> cardServices = new List<JsonData>();
+		cardServices.Add(JsonMapper.ToObject("{ \"png\":\"card/card_copy_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("trade_copycard_name") + "\",\"detail\":\"" + L.getText("trade_copycard_desc") + "\",\"cost\":100,\"type\":\"cardservice\",\"index\":1}"));
 		if (SM.canDeleteCard())
 		{
-			list.Add(JsonMapper.ToObject("{ \"png\":\"card/card_remove_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("trade_removecard_name") + "\",\"detail\":\"" + L.getText("trade_removecard_desc") + "\",\"cost\":100,\"type\":\"cardservice\",\"index\":0}"));
+			cardServices.Add(JsonMapper.ToObject("{ \"png\":\"card/card_remove_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("trade_removecard_name") + "\",\"detail\":\"" + L.getText("trade_removecard_desc") + "\",\"cost\":100,\"type\":\"cardservice\",\"index\":0}"));
 		}
 		if (SM.canUpgradeCard())
 		{
-			list.Add(JsonMapper.ToObject("{ \"png\":\"card/card_strengthen_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("trade_upgradecard_name") + "\",\"detail\":\"" + L.getText("trade_upgradecard_desc") + "\",\"cost\":100,\"type\":\"cardservice\",\"index\":2}"));
+			cardServices.Add(JsonMapper.ToObject("{ \"png\":\"card/card_strengthen_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("trade_upgradecard_name") + "\",\"detail\":\"" + L.getText("trade_upgradecard_desc") + "\",\"cost\":100,\"type\":\"cardservice\",\"index\":2}"));
 		}
 		// Goods slot layout: 0 is the HP potion, 1 the MP potion, 2 to 4 are the panel buttons
 		// (scroll, card, safe box), 5 is the card service, 6 and 7 are scrolls, and
@@ -58,37 +58,37 @@ public class MapTradeLayer : MonoBehaviour
 		// The price grows by 5 with each earlier HP potion bought. For example, 2 earlier buys
 		// give 35 + 2*5 = 45. selectCard raises hpbuy, but the price shown here is fixed until the
 		// next initLayer.
-		int num = 35 + career["hpbuy"].ToInt() * 5;
-		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_hppotion\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("potion_hp") + "\",\"detail\":\"" + L.getText("trade_hppotion_desc", Mathf.FloorToInt(SM.getStatus()["maxhp"].ToInt() * 0.4f)) + "\",\"cost\":" + num + ",\"type\":\"hppotion\"}"));
-		int num2 = 35 + career["mpbuy"].ToInt() * 5;
-		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_mppotion\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("potion_mp") + "\",\"detail\":\"" + L.getText("trade_mppotion_desc", Mathf.FloorToInt(SM.getStatus()["maxmp"].ToInt() * 0.5f)) + "\",\"cost\":" + num2 + ",\"type\":\"mppotion\"}"));
+		int hpPotionPrice = 35 + career["hpbuy"].ToInt() * 5;
+		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_hppotion\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("potion_hp") + "\",\"detail\":\"" + L.getText("trade_hppotion_desc", Mathf.FloorToInt(SM.getStatus()["maxhp"].ToInt() * 0.4f)) + "\",\"cost\":" + hpPotionPrice + ",\"type\":\"hppotion\"}"));
+		int mpPotionPrice = 35 + career["mpbuy"].ToInt() * 5;
+		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_mppotion\",\"pngpos\":null,\"qty\":0,\"desc\":\"" + L.getText("potion_mp") + "\",\"detail\":\"" + L.getText("trade_mppotion_desc", Mathf.FloorToInt(SM.getStatus()["maxmp"].ToInt() * 0.5f)) + "\",\"cost\":" + mpPotionPrice + ",\"type\":\"mppotion\"}"));
 		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_scroll_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"\",\"detail\":\"" + L.getText("scroll_mp") + "\",\"cost\":0,\"type\":\"button\",\"index\":0}"));
 		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_card_icon\",\"pngpos\":null,\"qty\":0,\"desc\":\"\",\"detail\":\"" + L.getText("card_name") + "\",\"cost\":0,\"type\":\"button\",\"index\":1}"));
 		_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"card/card_icon_safebox\",\"pngpos\":null,\"qty\":0,\"desc\":\"\",\"detail\":\"" + L.getText("safebox_name") + "\",\"cost\":0,\"type\":\"button\",\"index\":2}"));
 		// shopRandom[4] picks the one card service sold this visit. Copy is always offered; remove
 		// and upgrade are offered only when SM allows them. The service sits at goods slot 5,
 		// which updateFromService relies on.
-		int num3 = getRandom(shopRandom[4].ToInt(), list.Count);
-		_goodslist.Add(list[num3]);
-		List<int> list2 = new List<int>();
-		list2.Add(0);
-		list2.Add(1);
-		list2.Add(2);
+		int serviceIndex = getRandom(shopRandom[4].ToInt(), cardServices.Count);
+		_goodslist.Add(cardServices[serviceIndex]);
+		List<int> skillIndexes = new List<int>();
+		skillIndexes.Add(0);
+		skillIndexes.Add(1);
+		skillIndexes.Add(2);
 		// shopRandom[0] and [2] choose the skills and [1] and [3] choose the quantities. The
-		// chosen skill is removed from list2, so the two scrolls always belong to different
+		// chosen skill is removed from skillIndexes, so the two scrolls always belong to different
 		// skills.
 		for (int i = 0; i < 2; i++)
 		{
-			int num4 = getRandom(shopRandom[i * 2].ToInt(), list2.Count);
-			int num5 = list2[num4];
-			JsonData jsonData = SM.getStatus()["charsAttr"]["skill"][num5];
+			int pickIndex = getRandom(shopRandom[i * 2].ToInt(), skillIndexes.Count);
+			int skillIndex = skillIndexes[pickIndex];
+			JsonData skill = SM.getStatus()["charsAttr"]["skill"][skillIndex];
 			// Quantity is 2 to 5.
-			int num6 = 2 + getRandom(shopRandom[i * 2 + 1].ToInt(), 4);
+			int scrollQty = 2 + getRandom(shopRandom[i * 2 + 1].ToInt(), 4);
 			// Integer division applies to scrollbuy*3/2. For example, scrollbuy 3 gives 7 + 4 = 11
 			// per scroll, so 3 scrolls cost 33.
-			int num7 = num6 * (7 + career["scrollbuy"].ToInt() * 3 / 2);
-			_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"icon/" + jsonData["png"] + "\",\"pngpos\":" + cc.p(0f, 50f).ToJson() + ",\"qty\":" + num6 + ",\"desc\":\"" + L.getText("scroll_name", L.getText(jsonData["name"])) + "\",\"detail\":\"" + L.getText("scroll_desc", L.getText(jsonData["name"])) + "\",\"cost\":" + num7 + ",\"type\":\"scroll\",\"index\":" + num5 + "}"));
-			list2.RemoveAt(num4);
+			int scrollPrice = scrollQty * (7 + career["scrollbuy"].ToInt() * 3 / 2);
+			_goodslist.Add(JsonMapper.ToObject("{ \"png\":\"icon/" + skill["png"] + "\",\"pngpos\":" + cc.p(0f, 50f).ToJson() + ",\"qty\":" + scrollQty + ",\"desc\":\"" + L.getText("scroll_name", L.getText(skill["name"])) + "\",\"detail\":\"" + L.getText("scroll_desc", L.getText(skill["name"])) + "\",\"cost\":" + scrollPrice + ",\"type\":\"scroll\",\"index\":" + skillIndex + "}"));
+			skillIndexes.RemoveAt(pickIndex);
 		}
 		_goodslist = CM.getRandomTradeCard(_goodslist, SM.getStatus()["cardPool"], level, shopRandom);
 		if (isEnd)
@@ -111,7 +111,7 @@ public class MapTradeLayer : MonoBehaviour
 			_goods[j].SetActive(true);
 			if (!_goodslist[j]["type"].ToString().Equals("button"))
 			{
-				int num8 = 0;
+				int price = 0;
 				// Card price depends on rank: 50, 120 or 200, and upgraded cards cost 1.5x (75,
 				// 180, 300). The stored "cost" field is not used for these slots. selectCard,
 				// selectSafeBoxCard and updateFromService repeat this rule, so a change must be
@@ -120,27 +120,27 @@ public class MapTradeLayer : MonoBehaviour
 				{
 					if (_goodslist[j]["rank"].ToInt() == 0)
 					{
-						num8 = 50;
+						price = 50;
 					}
 					else if (_goodslist[j]["rank"].ToInt() == 1)
 					{
-						num8 = 120;
+						price = 120;
 					}
 					else
 					{
-						num8 = 200;
+						price = 200;
 					}
 					if (_goodslist[j].isTrue("hasup"))
 					{
-						num8 = (int)((float)num8 * 1.5f);
+						price = (int)((float)price * 1.5f);
 					}
 				}
 				else
 				{
-					num8 = _goodslist[j]["cost"].ToInt();
+					price = _goodslist[j]["cost"].ToInt();
 				}
-				_cost[j].text = string.Concat(num8);
-				if (SM.getStatus()["gold"].ToInt() < num8)
+				_cost[j].text = string.Concat(price);
+				if (SM.getStatus()["gold"].ToInt() < price)
 				{
 					// This reddish tint marks a price the player cannot afford or a good that is
 					// sold out.
@@ -200,43 +200,43 @@ public class MapTradeLayer : MonoBehaviour
 	private void updateSafeBox()
 	{
 		JsonData status = SM.getStatus();
-		JsonData jsonData = status["safeboxqty"];
-		JsonData jsonData2 = status["safeboxcards"];
+		JsonData safeBoxQty = status["safeboxqty"];
+		JsonData storedCards = status["safeboxcards"];
 		_safeboxCardListLayer.SetActive(false);
 		classLabel.text = SM.getHero().getClassName();
 		for (int i = 0; i < safeBoxButtons.Length; i++)
 		{
-			int num = i;
-			string text = "normal";
+			int slotIndex = i;
+			string boxName = "normal";
 			// Buttons 0 to 2 are the shared "normal" box and buttons 3 and up are the hero class
-			// box. num is the slot within that box. safeBoxButton, selectToSafeBox and
+			// box. slotIndex is the slot within that box. safeBoxButton, selectToSafeBox and
 			// selectSafeBoxCard use the same mapping.
 			if (i > 2)
 			{
-				num = i - 3;
-				text = status["class"].ToString();
+				slotIndex = i - 3;
+				boxName = status["class"].ToString();
 			}
-			int num2 = jsonData[text].ToInt();
-			JsonData jsonData3 = jsonData2[text];
-			// Slots at or past the unlocked count are locked. Only the first locked slot (num ==
-			// qty) can be bought with gems; the ones after it stay disabled.
-			if (num >= num2)
+			int unlockedQty = safeBoxQty[boxName].ToInt();
+			JsonData boxCards = storedCards[boxName];
+			// Slots at or past the unlocked count are locked. Only the first locked slot (slotIndex ==
+			// unlockedQty) can be bought with gems; the ones after it stay disabled.
+			if (slotIndex >= unlockedQty)
 			{
-				Sprite sprite = Resources.Load("Image/card/card_lock", typeof(Sprite)) as Sprite;
-				safeBoxButtons[i].GetComponent<Image>().sprite = sprite;
+				Sprite lockSprite = Resources.Load("Image/card/card_lock", typeof(Sprite)) as Sprite;
+				safeBoxButtons[i].GetComponent<Image>().sprite = lockSprite;
 				safeBoxButtons[i].gameObject.SetActive(true);
-				if (num == num2)
+				if (slotIndex == unlockedQty)
 				{
 					safeBoxButtons[i].interactable = true;
 					safeBoxCosts[i].SetActive(true);
-					int safeBoxUnlockCost = getSafeBoxUnlockCost(num2);
-					Color32 textColor = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+					int safeBoxUnlockCost = getSafeBoxUnlockCost(unlockedQty);
+					Color32 unlockCostColor = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 					if (SM.getStatus()["gem"].ToInt() < safeBoxUnlockCost)
 					{
-						textColor = new Color32(230, 141, 144, byte.MaxValue);
+						unlockCostColor = new Color32(230, 141, 144, byte.MaxValue);
 						safeBoxButtons[i].interactable = false;
 					}
-					setCost(safeBoxCosts[i], "gem", safeBoxUnlockCost, textColor);
+					setCost(safeBoxCosts[i], "gem", safeBoxUnlockCost, unlockCostColor);
 				}
 				else
 				{
@@ -245,33 +245,33 @@ public class MapTradeLayer : MonoBehaviour
 				}
 				safeBoxCards[i].gameObject.SetActive(false);
 			}
-			else if (jsonData3.isNotNull(num))
+			else if (boxCards.isNotNull(slotIndex))
 			{
 				safeBoxButtons[i].gameObject.SetActive(false);
 				safeBoxCards[i].gameObject.SetActive(false);
 				safeBoxCards[i].gameObject.SetActive(true);
-				safeBoxCards[i].init(jsonData3[num]);
+				safeBoxCards[i].init(boxCards[slotIndex]);
 				safeBoxCards[i].setIndex(i);
 				safeBoxCards[i].setCallFunc("selectSafeBoxCard");
 				// The take-back fee is shown in gold. setCost hides the price when the fee is 0,
 				// so a card stored during this visit shows no price.
-				int safeBoxTakeCost = getSafeBoxTakeCost(jsonData3[num]);
-				Color32 textColor2 = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+				int safeBoxTakeCost = getSafeBoxTakeCost(boxCards[slotIndex]);
+				Color32 takeCostColor = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 				if (SM.getStatus()["gold"].ToInt() < safeBoxTakeCost)
 				{
-					textColor2 = new Color32(230, 141, 144, byte.MaxValue);
+					takeCostColor = new Color32(230, 141, 144, byte.MaxValue);
 					safeBoxCards[i].setCanSelect(false);
 				}
 				else
 				{
 					safeBoxCards[i].setCanSelect(true);
 				}
-				setCost(safeBoxCosts[i], "coin", safeBoxTakeCost, textColor2);
+				setCost(safeBoxCosts[i], "coin", safeBoxTakeCost, takeCostColor);
 			}
 			else
 			{
-				Sprite sprite2 = Resources.Load("Image/card/card_blank", typeof(Sprite)) as Sprite;
-				safeBoxButtons[i].GetComponent<Image>().sprite = sprite2;
+				Sprite blankSprite = Resources.Load("Image/card/card_blank", typeof(Sprite)) as Sprite;
+				safeBoxButtons[i].GetComponent<Image>().sprite = blankSprite;
 				safeBoxButtons[i].gameObject.SetActive(true);
 				safeBoxButtons[i].interactable = true;
 				safeBoxCosts[i].SetActive(false);
@@ -283,26 +283,26 @@ public class MapTradeLayer : MonoBehaviour
 	public void safeBoxButton(int index)
 	{
 		JsonData status = SM.getStatus();
-		JsonData jsonData = status["safeboxqty"];
-		JsonData jsonData2 = status["safeboxcards"];
-		int num = index;
-		string text = "normal";
+		JsonData safeBoxQty = status["safeboxqty"];
+		JsonData storedCards = status["safeboxcards"];
+		int slotIndex = index;
+		string boxName = "normal";
 		if (index > 2)
 		{
-			num = index - 3;
-			text = status["class"].ToString();
+			slotIndex = index - 3;
+			boxName = status["class"].ToString();
 		}
-		int num2 = jsonData[text].ToInt();
-		JsonData jsonData3 = jsonData2[text];
-		if (num >= num2)
+		int unlockedQty = safeBoxQty[boxName].ToInt();
+		JsonData boxCards = storedCards[boxName];
+		if (slotIndex >= unlockedQty)
 		{
-			int safeBoxUnlockCost = getSafeBoxUnlockCost(num2);
+			int safeBoxUnlockCost = getSafeBoxUnlockCost(unlockedQty);
 			if (status["gem"].ToInt() >= safeBoxUnlockCost)
 			{
 				// Unlocking raises the unlocked count by one, so the next locked slot becomes the
 				// buyable one at the next price.
 				status["gem"] = status["gem"].ToInt() - safeBoxUnlockCost;
-				jsonData[text] = jsonData[text].ToInt() + 1;
+				safeBoxQty[boxName] = safeBoxQty[boxName].ToInt() + 1;
 				Tool.playSE("se_cash");
 				updateSafeBox();
 				base.gameObject.SendMessageUpwards("updateMapUI");
@@ -311,20 +311,20 @@ public class MapTradeLayer : MonoBehaviour
 		else
 		{
 			_safeboxCardListLayer.SetActive(true);
-			JsonData cardList = getCardList(text);
+			JsonData cardList = getCardList(boxName);
 			// Six cards per row, 160 units per row plus a 20 margin. For example, 7 cards give 2
 			// rows, so the height is 340.
 			_safeboxCardListContext.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, Mathf.Ceil((float)cardList.Count / 6f) * 160f + 20f);
-			GameObject gameObject = (GameObject)Resources.Load("Prefabs/Card1");
+			GameObject cardPrefab = (GameObject)Resources.Load("Prefabs/Card1");
 			for (int i = 0; i < cardList.Count; i++)
 			{
-				GameObject gameObject2 = Object.Instantiate(gameObject, _safeboxCardListContext.transform);
-				gameObject2.GetComponent<Card>().init(cardList[i]);
-				gameObject2.GetComponent<Card>().setIndex(cardList[i]["index"].ToInt());
-				gameObject2.GetComponent<Card>().setCallFunc("selectToSafeBox");
+				GameObject cardObject = Object.Instantiate(cardPrefab, _safeboxCardListContext.transform);
+				cardObject.GetComponent<Card>().init(cardList[i]);
+				cardObject.GetComponent<Card>().setIndex(cardList[i]["index"].ToInt());
+				cardObject.GetComponent<Card>().setCallFunc("selectToSafeBox");
 				// i / 6 is integer division, so Mathf.Floor leaves it unchanged. Columns are
 				// spaced 103.6 apart.
-				gameObject2.transform.localPosition = new Vector3(101f + i % 6 * 103.6f, -85.6f - 160f * Mathf.Floor(i / 6), 0f);
+				cardObject.transform.localPosition = new Vector3(101f + i % 6 * 103.6f, -85.6f - 160f * Mathf.Floor(i / 6), 0f);
 			}
 			// Remembered so that selectToSafeBox knows which slot to fill.
 			_safeBoxIndex = index;
@@ -334,18 +334,18 @@ public class MapTradeLayer : MonoBehaviour
 	public void selectToSafeBox(int index)
 	{
 		JsonData status = SM.getStatus();
-		int num = _safeBoxIndex;
-		string text = "normal";
+		int slotIndex = _safeBoxIndex;
+		string boxName = "normal";
 		if (_safeBoxIndex > 2)
 		{
-			num = _safeBoxIndex - 3;
-			text = status["class"].ToString();
+			slotIndex = _safeBoxIndex - 3;
+			boxName = status["class"].ToString();
 		}
 		// index is the position in SM.getCards(), written by getCardList. Store the card before
 		// removeCard, because the removal shifts the later positions.
-		JsonData jsonData = SM.getCards()[index];
-		jsonData["newput"] = true;
-		status["safeboxcards"][text][num] = jsonData;
+		JsonData card = SM.getCards()[index];
+		card["newput"] = true;
+		status["safeboxcards"][boxName][slotIndex] = card;
 		// The list buttons hold deck positions that go stale after the removal, so the list is
 		// cleared rather than kept open.
 		closeSafeBoxCardListLayer();
@@ -358,25 +358,25 @@ public class MapTradeLayer : MonoBehaviour
 	public void selectSafeBoxCard(int cardNum)
 	{
 		JsonData status = SM.getStatus();
-		int num = cardNum;
-		string text = "normal";
+		int slotIndex = cardNum;
+		string boxName = "normal";
 		if (cardNum > 2)
 		{
-			num = cardNum - 3;
-			text = status["class"].ToString();
+			slotIndex = cardNum - 3;
+			boxName = status["class"].ToString();
 		}
-		JsonData jsonData = status["safeboxcards"][text][num];
+		JsonData card = status["safeboxcards"][boxName][slotIndex];
 		// Read newput before it is cleared below, because both the addCard flag and the fee depend
 		// on it.
-		SM.addCard(jsonData, true, !jsonData.isTrue("newput"));
-		int num2 = getSafeBoxTakeCost(jsonData);
-		if (num2 > 0)
+		SM.addCard(card, true, !card.isTrue("newput"));
+		int cost = getSafeBoxTakeCost(card);
+		if (cost > 0)
 		{
-			status["gold"] = status["gold"].ToInt() - num2;
+			status["gold"] = status["gold"].ToInt() - cost;
 			Tool.playSE("se_cash");
 		}
-		jsonData["newput"] = false;
-		status["safeboxcards"][text][num] = null;
+		card["newput"] = false;
+		status["safeboxcards"][boxName][slotIndex] = null;
 		JsonData career = SM.getCareer();
 		// A free take-back also counts, so it doubles the surcharge on later take-backs.
 		career["safeboxtime"] = career["safeboxtime"].ToInt() + 1;
@@ -389,29 +389,29 @@ public class MapTradeLayer : MonoBehaviour
 			{
 				continue;
 			}
-			num2 = 0;
+			cost = 0;
 			if (i >= 8 && i < 11)
 			{
 				if (_goodslist[i]["rank"].ToInt() == 0)
 				{
-					num2 = 50;
+					cost = 50;
 				}
 				else if (_goodslist[i]["rank"].ToInt() == 1)
 				{
-					num2 = 120;
+					cost = 120;
 				}
 				else
 				{
-					num2 = 200;
+					cost = 200;
 				}
 				if (_goodslist[i].isTrue("hasup"))
 				{
-					num2 = (int)((float)num2 * 1.5f);
+					cost = (int)((float)cost * 1.5f);
 				}
 			}
 			else
 			{
-				num2 = _goodslist[i]["cost"].ToInt();
+				cost = _goodslist[i]["cost"].ToInt();
 			}
 			if (_goodslist[i].isTrue("sellout"))
 			{
@@ -419,8 +419,8 @@ public class MapTradeLayer : MonoBehaviour
 				_cost[i].color = new Color32(230, 141, 144, byte.MaxValue);
 				continue;
 			}
-			_cost[i].text = string.Concat(num2);
-			if (SM.getStatus()["gold"].ToInt() < num2)
+			_cost[i].text = string.Concat(cost);
+			if (SM.getStatus()["gold"].ToInt() < cost)
 			{
 				_cost[i].color = new Color32(230, 141, 144, byte.MaxValue);
 				if (i < 8 || i > 11)
@@ -455,7 +455,7 @@ public class MapTradeLayer : MonoBehaviour
 
 	private JsonData getCardList(string className)
 	{
-		JsonData jsonData = JsonMapper.ToObject("[]");
+		JsonData cardList = JsonMapper.ToObject("[]");
 		JsonData cards = SM.getCards();
 		// The shared box accepts cards whose class matches null in CM.ClassEquals.
 		if (className == "normal")
@@ -467,22 +467,22 @@ public class MapTradeLayer : MonoBehaviour
 			if (CM.ClassEquals(className, cards[i]["class"]))
 			{
 				// Copied, so adding "index" does not change the card in the deck.
-				JsonData jsonData2 = Tool.copyJson(cards[i]);
-				jsonData2["index"] = i;
-				jsonData.Add(jsonData2);
+				JsonData card = Tool.copyJson(cards[i]);
+				card["index"] = i;
+				cardList.Add(card);
 			}
 		}
-		return jsonData;
+		return cardList;
 	}
 
 	private void setCost(GameObject node, string type, int cost, Color32 textColor)
 	{
-		Transform transform = node.transform.Find("Image");
+		Transform iconNode = node.transform.Find("Image");
 		Sprite sprite = Resources.Load("Image/icon/ui_" + type, typeof(Sprite)) as Sprite;
-		transform.GetComponent<Image>().sprite = sprite;
-		Component component = node.transform.Find("Text");
-		component.GetComponent<Text>().text = string.Concat(cost);
-		component.GetComponent<Text>().color = textColor;
+		iconNode.GetComponent<Image>().sprite = sprite;
+		Component textNode = node.transform.Find("Text");
+		textNode.GetComponent<Text>().text = string.Concat(cost);
+		textNode.GetComponent<Text>().color = textColor;
 		if (cost > 0)
 		{
 			node.SetActive(true);
@@ -500,17 +500,17 @@ public class MapTradeLayer : MonoBehaviour
 	/// </summary>
 	private int getSafeBoxTakeCost(JsonData cardInfo)
 	{
-		int num = 0;
-		int num2 = SM.getCareer()["safeboxtime"].ToInt();
-		int num3 = 0;
-		if (num2 > 0)
+		int rankFee = 0;
+		int takeCount = SM.getCareer()["safeboxtime"].ToInt();
+		int surcharge = 0;
+		if (takeCount > 0)
 		{
-			num3 = 20;
-			for (int i = 1; i <= num2; i++)
+			surcharge = 20;
+			for (int i = 1; i <= takeCount; i++)
 			{
 				if (i > 1)
 				{
-					num3 *= 2;
+					surcharge *= 2;
 				}
 			}
 		}
@@ -519,26 +519,26 @@ public class MapTradeLayer : MonoBehaviour
 		{
 			if (cardInfo["rank"].ToInt() == 0)
 			{
-				num = 10;
+				rankFee = 10;
 			}
 			else if (cardInfo["rank"].ToInt() == 1)
 			{
-				num = 24;
+				rankFee = 24;
 			}
 			else
 			{
-				num = 40;
+				rankFee = 40;
 			}
 			if (cardInfo.isTrue("hasup"))
 			{
-				num = (int)(num * 1.5f);
+				rankFee = (int)(rankFee * 1.5f);
 			}
 		}
 		else
 		{
-			num3 = 0;
+			surcharge = 0;
 		}
-		return num + num3;
+		return rankFee + surcharge;
 	}
 
 	/// <summary>
@@ -571,41 +571,41 @@ public class MapTradeLayer : MonoBehaviour
 	{
 		JsonData status = SM.getStatus();
 		JsonData career = SM.getCareer();
-		int num = 0;
-		JsonData jsonData = _goodslist[cardNum];
-		// Only paid goods reach this branch. Buttons and card services leave num at 0 and return
+		int price = 0;
+		JsonData good = _goodslist[cardNum];
+		// Only paid goods reach this branch. Buttons and card services leave price at 0 and return
 		// before the refresh below.
-		if (!jsonData["type"].ToString().Equals("button") && !jsonData["type"].ToString().Equals("cardservice"))
+		if (!good["type"].ToString().Equals("button") && !good["type"].ToString().Equals("cardservice"))
 		{
 			// Marked "sellout" so the price refresh shows the sold-out text instead of a price.
-			jsonData["sellout"] = true;
+			good["sellout"] = true;
 			Tool.playSE("se_cash");
 			_goods[cardNum].SetActive(false);
 			if (cardNum >= 8 && cardNum < 11)
 			{
-				if (jsonData["rank"].ToInt() == 0)
+				if (good["rank"].ToInt() == 0)
 				{
-					num = 50;
+					price = 50;
 				}
-				else if (jsonData["rank"].ToInt() == 1)
+				else if (good["rank"].ToInt() == 1)
 				{
-					num = 120;
+					price = 120;
 				}
 				else
 				{
-					num = 200;
+					price = 200;
 				}
-				if (jsonData.isTrue("hasup"))
+				if (good.isTrue("hasup"))
 				{
-					num = (int)((float)num * 1.5f);
+					price = (int)((float)price * 1.5f);
 				}
 			}
 			else
 			{
-				num = jsonData["cost"].ToInt();
+				price = good["cost"].ToInt();
 			}
-			status["gold"] = status["gold"].ToInt() - num;
-			if (jsonData["type"].Equals("hppotion"))
+			status["gold"] = status["gold"].ToInt() - price;
+			if (good["type"].Equals("hppotion"))
 			{
 				status["hp"] = status["hp"].ToInt() + Mathf.FloorToInt(status["maxhp"].ToInt() * 0.4f);
 				if (status["hp"].ToInt() > status["maxhp"].ToInt())
@@ -614,7 +614,7 @@ public class MapTradeLayer : MonoBehaviour
 				}
 				career["hpbuy"] = career["hpbuy"].ToInt() + 1;
 			}
-			else if (jsonData["type"].Equals("mppotion"))
+			else if (good["type"].Equals("mppotion"))
 			{
 				status["mp"] = status["mp"].ToInt() + Mathf.FloorToInt(status["maxmp"].ToInt() * 0.5f);
 				if (status["mp"].ToInt() > status["maxmp"].ToInt())
@@ -623,80 +623,80 @@ public class MapTradeLayer : MonoBehaviour
 				}
 				career["mpbuy"] = career["mpbuy"].ToInt() + 1;
 			}
-			else if (jsonData["type"].Equals("scroll"))
+			else if (good["type"].Equals("scroll"))
 			{
-				status["scrolls"][jsonData["index"].ToInt()] = status["scrolls"][jsonData["index"].ToInt()].ToInt() + jsonData["qty"].ToInt();
+				status["scrolls"][good["index"].ToInt()] = status["scrolls"][good["index"].ToInt()].ToInt() + good["qty"].ToInt();
 				// scrollbuy grows by the quantity bought, which raises scroll prices on the next
 				// initLayer.
-				career["scrollbuy"] = career["scrollbuy"].ToInt() + jsonData["qty"].ToInt();
+				career["scrollbuy"] = career["scrollbuy"].ToInt() + good["qty"].ToInt();
 			}
 			else if (cardNum >= 8 && cardNum < 11)
 			{
-				SM.addCard(jsonData, false);
+				SM.addCard(good, false);
 			}
 		}
-		else if (jsonData["type"].Equals("button"))
+		else if (good["type"].Equals("button"))
 		{
 			// Slides the goods panel 800 units to the left while the chosen sub-panel enters from
 			// the right. Button sounds are muted for the same 0.2 s.
 			_normalGood.transform.localPosition = new Vector3(0f, 0f, 0f);
 			_normalGood.transform.DOLocalMoveX(-800f, 0.2f);
-			GameObject gameObject = _scrollGood;
-			switch (jsonData["index"].ToInt())
+			GameObject subPanel = _scrollGood;
+			switch (good["index"].ToInt())
 			{
 			case 0:
-				gameObject = _scrollGood;
+				subPanel = _scrollGood;
 				break;
 			case 1:
-				gameObject = _cardGood;
+				subPanel = _cardGood;
 				break;
 			case 2:
-				gameObject = _safeBox;
+				subPanel = _safeBox;
 				break;
 			}
-			gameObject.SetActive(true);
-			gameObject.transform.localPosition = new Vector3(800f, 0f, 0f);
-			gameObject.transform.DOLocalMoveX(0f, 0.2f);
+			subPanel.SetActive(true);
+			subPanel.transform.localPosition = new Vector3(800f, 0f, 0f);
+			subPanel.transform.DOLocalMoveX(0f, 0.2f);
 			setNoSounds(0.2f);
 		}
-		else if (jsonData["type"].Equals("cardservice"))
+		else if (good["type"].Equals("cardservice"))
 		{
-			base.gameObject.SendMessageUpwards("showServiceLayerByTrade", jsonData.ToJson());
+			base.gameObject.SendMessageUpwards("showServiceLayerByTrade", good.ToJson());
 		}
 		// Nothing was paid, so affordability does not need a refresh.
-		if (num <= 0)
+		if (price <= 0)
 		{
 			return;
 		}
 		for (int i = 0; i < _goods.Length; i++)
 		{
-			if (jsonData["type"].ToString().Equals("button") || jsonData["type"].ToString().Equals("cardservice") || _goodslist[i]["type"].ToString().Equals("button"))
+			if (good["type"].ToString().Equals("button") || good["type"].ToString().Equals("cardservice") || _goodslist[i]["type"].ToString().Equals("button"))
 			{
 				continue;
 			}
-			num = 0;
+			price = 0;
 			if (i >= 8 && i < 11)
 			{
 				if (_goodslist[i]["rank"].ToInt() == 0)
 				{
-					num = 50;
+					price = 50;
 				}
 				else if (_goodslist[i]["rank"].ToInt() == 1)
 				{
-					num = 120;
+					price = 120;
 				}
 				else
 				{
-					num = 200;
+					price = 200;
 				}
 				if (_goodslist[i].isTrue("hasup"))
 				{
-					num = (int)((float)num * 1.5f);
+					price = (int)((float)price * 1.5f);
 				}
 			}
 			else
 			{
-				num = _goodslist[i]["cost"].ToInt();
+				price = _goodslist[i]["cost"].ToInt();
 			}
 			if (_goodslist[i].isTrue("sellout"))
 			{
@@ -704,8 +704,8 @@ public class MapTradeLayer : MonoBehaviour
 				_cost[i].color = new Color32(230, 141, 144, byte.MaxValue);
 				continue;
 			}
-			_cost[i].text = string.Concat(num);
-			if (SM.getStatus()["gold"].ToInt() < num)
+			_cost[i].text = string.Concat(price);
+			if (SM.getStatus()["gold"].ToInt() < price)
 			{
 				_cost[i].color = new Color32(230, 141, 144, byte.MaxValue);
 				if (i < 8 || i > 11)
@@ -755,36 +755,36 @@ public class MapTradeLayer : MonoBehaviour
 
 	private void setNoSounds(float time)
 	{
-		ButtonEvent[] componentsInChildren = base.transform.GetComponentsInChildren<ButtonEvent>();
-		if (componentsInChildren != null && componentsInChildren.Length != 0)
+		ButtonEvent[] buttonEvents = base.transform.GetComponentsInChildren<ButtonEvent>();
+		if (buttonEvents != null && buttonEvents.Length != 0)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < buttonEvents.Length; i++)
 			{
-				componentsInChildren[i].noSoundForSeconds(time);
+				buttonEvents[i].noSoundForSeconds(time);
 			}
 		}
-		TextButtonEvent[] componentsInChildren2 = base.transform.GetComponentsInChildren<TextButtonEvent>();
-		if (componentsInChildren2 != null && componentsInChildren2.Length != 0)
+		TextButtonEvent[] textButtonEvents = base.transform.GetComponentsInChildren<TextButtonEvent>();
+		if (textButtonEvents != null && textButtonEvents.Length != 0)
 		{
-			for (int j = 0; j < componentsInChildren2.Length; j++)
+			for (int j = 0; j < textButtonEvents.Length; j++)
 			{
-				componentsInChildren2[j].noSoundForSeconds(time);
+				textButtonEvents[j].noSoundForSeconds(time);
 			}
 		}
-		Card[] componentsInChildren3 = base.transform.GetComponentsInChildren<Card>();
-		if (componentsInChildren3 != null && componentsInChildren3.Length != 0)
+		Card[] cards = base.transform.GetComponentsInChildren<Card>();
+		if (cards != null && cards.Length != 0)
 		{
-			for (int k = 0; k < componentsInChildren3.Length; k++)
+			for (int k = 0; k < cards.Length; k++)
 			{
-				componentsInChildren3[k].noSoundForSeconds(time);
+				cards[k].noSoundForSeconds(time);
 			}
 		}
-		Goods[] componentsInChildren4 = base.transform.GetComponentsInChildren<Goods>();
-		if (componentsInChildren4 != null && componentsInChildren4.Length != 0)
+		Goods[] goods = base.transform.GetComponentsInChildren<Goods>();
+		if (goods != null && goods.Length != 0)
 		{
-			for (int l = 0; l < componentsInChildren4.Length; l++)
+			for (int l = 0; l < goods.Length; l++)
 			{
-				componentsInChildren4[l].noSoundForSeconds(time);
+				goods[l].noSoundForSeconds(time);
 			}
 		}
 	}
@@ -800,36 +800,35 @@ public class MapTradeLayer : MonoBehaviour
 		_goodslist[5]["sellout"] = true;
 		_goods[5].SetActive(false);
 		cardNumLabel.text = string.Concat((SM.getCards().Count));
-		JsonData jsonData = _goodslist[5];
 		for (int i = 0; i < _goods.Length; i++)
 		{
 			if (_goodslist[i]["type"].ToString().Equals("button"))
 			{
 				continue;
 			}
-			int num = 0;
+			int price = 0;
 			if (i >= 8 && i < 11)
 			{
 				if (_goodslist[i]["rank"].ToInt() == 0)
 				{
-					num = 50;
+					price = 50;
 				}
 				else if (_goodslist[i]["rank"].ToInt() == 1)
 				{
-					num = 120;
+					price = 120;
 				}
 				else
 				{
-					num = 200;
+					price = 200;
 				}
 				if (_goodslist[i].isTrue("hasup"))
 				{
-					num = (int)((float)num * 1.5f);
+					price = (int)((float)price * 1.5f);
 				}
 			}
 			else
 			{
-				num = _goodslist[i]["cost"].ToInt();
+				price = _goodslist[i]["cost"].ToInt();
 			}
 			if (_goodslist[i].isTrue("sellout"))
 			{
@@ -837,8 +836,8 @@ public class MapTradeLayer : MonoBehaviour
 				_cost[i].color = new Color32(230, 141, 144, byte.MaxValue);
 				continue;
 			}
-			_cost[i].text = string.Concat(num);
-			if (SM.getStatus()["gold"].ToInt() < num)
+			_cost[i].text = string.Concat(price);
+			if (SM.getStatus()["gold"].ToInt() < price)
 			{
 				_cost[i].color = new Color32(230, 141, 144, byte.MaxValue);
 				if (i < 8 || i > 11)
@@ -869,15 +868,15 @@ public class MapTradeLayer : MonoBehaviour
 	{
 		// Clearing "newput" when leaving the shop means cards stored during this visit will cost
 		// the full take-back fee later.
-		JsonData jsonData = SM.getStatus()["safeboxcards"];
-		foreach (string key in jsonData.Keys)
+		JsonData storedCards = SM.getStatus()["safeboxcards"];
+		foreach (string key in storedCards.Keys)
 		{
-			JsonData jsonData2 = jsonData[key];
-			for (int i = 0; i < jsonData2.Count; i++)
+			JsonData boxCards = storedCards[key];
+			for (int i = 0; i < boxCards.Count; i++)
 			{
-				if (jsonData2.isNotNull(i))
+				if (boxCards.isNotNull(i))
 				{
-					jsonData2[i]["newput"] = false;
+					boxCards[i]["newput"] = false;
 				}
 			}
 		}
