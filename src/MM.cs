@@ -9,7 +9,7 @@ public class MM
 	/// </summary>
 	public static JsonData newRandomMonsters(JsonData monsters, int eliterate, int stageType, int difficult)
 	{
-		JsonData jsonData = JsonMapper.ToObject("[]");
+		JsonData group = JsonMapper.ToObject("[]");
 		int[] elitetypes = new int[3]
 		{
 			ELITETYPE.attack,
@@ -29,38 +29,38 @@ public class MM
 			{
 				json = randomElite(json, eliterate, elitetypes);
 			}
-			jsonData.Add(json);
+			group.Add(json);
 		}
-		for (int i = 0; i < jsonData.Count; i++)
+		for (int i = 0; i < group.Count; i++)
 		{
-			JsonData jsonData2 = jsonData[i];
+			JsonData monster = group[i];
 			// An elite gains +2 hp (+4 for both) and buffs every other member: attack types add
 			// att, defence types add def and origindef, both adds all.
-			if (jsonData2["elitetype"].ToInt() != ELITETYPE.normal)
+			if (monster["elitetype"].ToInt() != ELITETYPE.normal)
 			{
-				if (jsonData2["elitetype"].ToInt() == ELITETYPE.attack || jsonData2["elitetype"].ToInt() == ELITETYPE.defence)
+				if (monster["elitetype"].ToInt() == ELITETYPE.attack || monster["elitetype"].ToInt() == ELITETYPE.defence)
 				{
-					jsonData2["hp"] = jsonData2["hp"].ToInt() + 2;
-					jsonData2["maxhp"] = jsonData2["maxhp"].ToInt() + 2;
+					monster["hp"] = monster["hp"].ToInt() + 2;
+					monster["maxhp"] = monster["maxhp"].ToInt() + 2;
 				}
-				else if (jsonData2["elitetype"].ToInt() == ELITETYPE.both)
+				else if (monster["elitetype"].ToInt() == ELITETYPE.both)
 				{
-					jsonData2["hp"] = jsonData2["hp"].ToInt() + 4;
-					jsonData2["maxhp"] = jsonData2["maxhp"].ToInt() + 4;
+					monster["hp"] = monster["hp"].ToInt() + 4;
+					monster["maxhp"] = monster["maxhp"].ToInt() + 4;
 				}
-				for (int j = 0; j < jsonData.Count; j++)
+				for (int j = 0; j < group.Count; j++)
 				{
 					if (i != j)
 					{
-						JsonData jsonData3 = jsonData[j];
-						if (jsonData2["elitetype"].ToInt() != ELITETYPE.defence)
+						JsonData other = group[j];
+						if (monster["elitetype"].ToInt() != ELITETYPE.defence)
 						{
-							jsonData3["att"] = jsonData3["att"].ToInt() + 1;
+							other["att"] = other["att"].ToInt() + 1;
 						}
-						if (jsonData2["elitetype"].ToInt() != ELITETYPE.attack)
+						if (monster["elitetype"].ToInt() != ELITETYPE.attack)
 						{
-							jsonData3["def"] = jsonData3["def"].ToInt() + 1;
-							jsonData3["origindef"] = jsonData3["origindef"].ToInt() + 1;
+							other["def"] = other["def"].ToInt() + 1;
+							other["origindef"] = other["origindef"].ToInt() + 1;
 						}
 					}
 				}
@@ -71,57 +71,57 @@ public class MM
 			{
 				// Halves maxhp rounding up, minimum 2, then heals to full; e.g. 7 gives 4, 3 gives
 				// 2.
-				jsonData2["maxhp"] = (double)Mathf.Ceil((float)jsonData2["maxhp"].ToInt() * 0.5f);
-				if (jsonData2["maxhp"].ToInt() < 2)
+				monster["maxhp"] = Mathf.Ceil(monster["maxhp"].ToInt() * 0.5f);
+				if (monster["maxhp"].ToInt() < 2)
 				{
-					jsonData2["maxhp"] = 2;
+					monster["maxhp"] = 2;
 				}
-				jsonData2["hp"] = jsonData2["maxhp"].ToInt();
+				monster["hp"] = monster["maxhp"].ToInt();
 			}
 			else if (stageType == 2)
 			{
 				// Scales maxhp by 4/count; e.g. 10 hp in a group of 5 gives 8, in a group of 3
 				// gives 14.
-				jsonData2["maxhp"] = (double)Mathf.Ceil((float)jsonData2["maxhp"].ToInt() * 4f / (float)monsters.Count);
-				jsonData2["hp"] = jsonData2["maxhp"].ToInt();
+				monster["maxhp"] = Mathf.Ceil(monster["maxhp"].ToInt() * 4f / monsters.Count);
+				monster["hp"] = monster["maxhp"].ToInt();
 			}
 		}
 		if (difficult > 0)
 		{
 			if (stageType == 3)
 			{
-				for (int i = 0; i < jsonData.Count; i++)
+				for (int i = 0; i < group.Count; i++)
 				{
-					I.MONSTERS[jsonData[i]["name"].ToString()].setMutant(jsonData[i]);
+					I.MONSTERS[group[i]["name"].ToString()].setMutant(group[i]);
 				}
 			}
 			else
 			{
 				// Two to four distinct members mutate, since the upper bound is exclusive; fewer
 				// if the group is smaller.
-				int num = UnityEngine.Random.Range(2, 5);
-				JsonData jsonData4 = JsonMapper.ToObject("[]");
-				JsonData jsonData5 = JsonMapper.ToObject("[]");
-				for (int i = 0; i < jsonData.Count; i++)
+				int mutantCount = UnityEngine.Random.Range(2, 5);
+				JsonData candidates = JsonMapper.ToObject("[]");
+				JsonData mutantIndexes = JsonMapper.ToObject("[]");
+				for (int i = 0; i < group.Count; i++)
 				{
-					jsonData4.Add(i);
+					candidates.Add(i);
 				}
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < mutantCount; i++)
 				{
-					if (jsonData4.Count > 0)
+					if (candidates.Count > 0)
 					{
-						int index = UnityEngine.Random.Range(0, jsonData4.Count);
-						jsonData5.Add(jsonData4[index]);
-						jsonData4.RemoveAt(index);
+						int index = UnityEngine.Random.Range(0, candidates.Count);
+						mutantIndexes.Add(candidates[index]);
+						candidates.RemoveAt(index);
 					}
 				}
-				for (int i = 0; i < jsonData5.Count; i++)
+				for (int i = 0; i < mutantIndexes.Count; i++)
 				{
-					I.MONSTERS[jsonData[jsonData5[i].ToInt()]["name"].ToString()].setMutant(jsonData[jsonData5[i].ToInt()]);
+					I.MONSTERS[group[mutantIndexes[i].ToInt()]["name"].ToString()].setMutant(group[mutantIndexes[i].ToInt()]);
 				}
 			}
 		}
-		return jsonData;
+		return group;
 	}
 
 	public static JsonData randomElite(JsonData json, int eliteRate, int[] elitetypes)
@@ -129,67 +129,67 @@ public class MM
 		// A rate of 0 or less never makes an elite; 1000 or more always does.
 		if (eliteRate > 0 && UnityEngine.Random.Range(0, 1000) < eliteRate)
 		{
-			int num = UnityEngine.Random.Range(0, elitetypes.Length);
-			json["elitetype"] = elitetypes[num];
+			int typeIndex = UnityEngine.Random.Range(0, elitetypes.Length);
+			json["elitetype"] = elitetypes[typeIndex];
 		}
 		return json;
 	}
 
 	public static JsonData newDropMonster(JsonData monsters, int eliterate, int stageType, int num, int difficult)
 	{
-		JsonData jsonData = JsonMapper.ToObject("[]");
+		JsonData group = JsonMapper.ToObject("[]");
 		int[] elitetypes = new int[3]
 		{
 			ELITETYPE.attack,
 			ELITETYPE.defence,
 			ELITETYPE.both
 		};
-		JsonData jsonData2 = JsonMapper.ToObject("[]");
+		JsonData nonBossIndexes = JsonMapper.ToObject("[]");
 		// Monsters must hold at least one non-boss entry for the picks below.
 		for (int i = 0; i < monsters.Count; i++)
 		{
 			if (!I.MONSTERS[monsters[i]["name"].ToString()].isBigBoss())
 			{
-				jsonData2.Add(i);
+				nonBossIndexes.Add(i);
 			}
 		}
-		while (jsonData.Count < num)
+		while (group.Count < num)
 		{
 			// Picks with repetition, so the same monster can appear several times.
-			int index = UnityEngine.Random.Range(0, jsonData2.Count);
-			int index2 = jsonData2[index].ToInt();
-			JsonData json = I.MONSTERS[monsters[index2]["name"].ToString()].getStatus(monsters[index2]["index"].ToInt());
+			int index = UnityEngine.Random.Range(0, nonBossIndexes.Count);
+			int entryIndex = nonBossIndexes[index].ToInt();
+			JsonData json = I.MONSTERS[monsters[entryIndex]["name"].ToString()].getStatus(monsters[entryIndex]["index"].ToInt());
 			json = randomElite(json, eliterate, elitetypes);
-			jsonData.Add(json);
+			group.Add(json);
 		}
-		for (int i = 0; i < jsonData.Count; i++)
+		for (int i = 0; i < group.Count; i++)
 		{
-			JsonData jsonData3 = jsonData[i];
-			if (jsonData3["elitetype"].ToInt() != ELITETYPE.normal)
+			JsonData monster = group[i];
+			if (monster["elitetype"].ToInt() != ELITETYPE.normal)
 			{
-				if (jsonData3["elitetype"].ToInt() == ELITETYPE.attack || jsonData3["elitetype"].ToInt() == ELITETYPE.defence)
+				if (monster["elitetype"].ToInt() == ELITETYPE.attack || monster["elitetype"].ToInt() == ELITETYPE.defence)
 				{
-					jsonData3["hp"] = jsonData3["hp"].ToInt() + 2;
-					jsonData3["maxhp"] = jsonData3["maxhp"].ToInt() + 2;
+					monster["hp"] = monster["hp"].ToInt() + 2;
+					monster["maxhp"] = monster["maxhp"].ToInt() + 2;
 				}
-				else if (jsonData3["elitetype"].ToInt() == ELITETYPE.both)
+				else if (monster["elitetype"].ToInt() == ELITETYPE.both)
 				{
-					jsonData3["hp"] = jsonData3["hp"].ToInt() + 4;
-					jsonData3["maxhp"] = jsonData3["maxhp"].ToInt() + 4;
+					monster["hp"] = monster["hp"].ToInt() + 4;
+					monster["maxhp"] = monster["maxhp"].ToInt() + 4;
 				}
-				for (int j = 0; j < jsonData.Count; j++)
+				for (int j = 0; j < group.Count; j++)
 				{
 					if (i != j)
 					{
-						JsonData jsonData4 = jsonData[j];
-						if (jsonData3["elitetype"].ToInt() != ELITETYPE.defence)
+						JsonData other = group[j];
+						if (monster["elitetype"].ToInt() != ELITETYPE.defence)
 						{
-							jsonData4["att"] = jsonData4["att"].ToInt() + 1;
+							other["att"] = other["att"].ToInt() + 1;
 						}
-						if (jsonData3["elitetype"].ToInt() != ELITETYPE.attack)
+						if (monster["elitetype"].ToInt() != ELITETYPE.attack)
 						{
-							jsonData4["def"] = jsonData4["def"].ToInt() + 1;
-							jsonData4["origindef"] = jsonData4["origindef"].ToInt() + 1;
+							other["def"] = other["def"].ToInt() + 1;
+							other["origindef"] = other["origindef"].ToInt() + 1;
 						}
 					}
 				}
@@ -197,32 +197,32 @@ public class MM
 			if (stageType == 1)
 			{
 				// Takes 40% rounded up, minimum 2; e.g. 10 gives 4, 4 gives 2.
-				jsonData3["maxhp"] = (int)Mathf.Ceil((float)jsonData3["maxhp"].ToInt() * 0.4f);
-				if (jsonData3["maxhp"].ToInt() < 2)
+				monster["maxhp"] = (int)Mathf.Ceil(monster["maxhp"].ToInt() * 0.4f);
+				if (monster["maxhp"].ToInt() < 2)
 				{
-					jsonData3["maxhp"] = 2;
+					monster["maxhp"] = 2;
 				}
-				jsonData3["hp"] = jsonData3["maxhp"];
+				monster["hp"] = monster["maxhp"];
 			}
 			else if (stageType == 2)
 			{
 				// hp and maxhp are scaled separately; e.g. 7 becomes 11.
-				jsonData3["maxhp"] = (int)Mathf.Ceil((float)jsonData3["maxhp"].ToInt() * 1.5f);
-				jsonData3["hp"] = (int)Mathf.Ceil((float)jsonData3["hp"].ToInt() * 1.5f);
+				monster["maxhp"] = (int)Mathf.Ceil(monster["maxhp"].ToInt() * 1.5f);
+				monster["hp"] = (int)Mathf.Ceil(monster["hp"].ToInt() * 1.5f);
 			}
 		}
 		if (difficult > 0)
 		{
-			for (int i = 0; i < jsonData.Count; i++)
+			for (int i = 0; i < group.Count; i++)
 			{
 				// Each drop monster has an even chance to mutate.
 				if (UnityEngine.Random.Range(0, 2) > 0)
 				{
-					I.MONSTERS[jsonData[i]["name"].ToString()].setMutant(jsonData[i]);
+					I.MONSTERS[group[i]["name"].ToString()].setMutant(group[i]);
 				}
 			}
 		}
-		return jsonData;
+		return group;
 	}
 
 	/// <summary>
@@ -237,8 +237,8 @@ public class MM
 			{
 				continue;
 			}
-			JsonData jsonData = enemy1[i];
-			if (jsonData["elitetype"].ToInt() == ELITETYPE.normal)
+			JsonData elite = enemy1[i];
+			if (elite["elitetype"].ToInt() == ELITETYPE.normal)
 			{
 				continue;
 			}
@@ -246,15 +246,15 @@ public class MM
 			{
 				if (!enemy2[j].isTrue("isdead"))
 				{
-					JsonData jsonData2 = enemy2[j];
-					if (jsonData["elitetype"].ToInt() != ELITETYPE.defence)
+					JsonData member = enemy2[j];
+					if (elite["elitetype"].ToInt() != ELITETYPE.defence)
 					{
-						jsonData2["att"] = jsonData2["att"].ToInt() + 1;
+						member["att"] = member["att"].ToInt() + 1;
 					}
-					if (jsonData["elitetype"].ToInt() != ELITETYPE.attack)
+					if (elite["elitetype"].ToInt() != ELITETYPE.attack)
 					{
-						jsonData2["def"] = jsonData2["def"].ToInt() + 1;
-						jsonData2["origindef"] = jsonData2["origindef"].ToInt() + 1;
+						member["def"] = member["def"].ToInt() + 1;
+						member["origindef"] = member["origindef"].ToInt() + 1;
 					}
 				}
 			}
