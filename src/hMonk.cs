@@ -231,43 +231,43 @@ public class hMonk : iHero
     /// </summary>
     public override JsonData getOriginCards(int skin)
     {
-        JsonData jsonData = new JsonData();
-        jsonData.SetJsonType(JsonType.Array);
+        JsonData cards = new JsonData();
+        cards.SetJsonType(JsonType.Array);
         int rank = getSkinRank(skin);
-        jsonData.Add(CM.getOneNewCard("huozhichongji", false));
-        jsonData.Add(CM.getOneNewCard("shuizhichongji", false));
-        jsonData.Add(CM.getOneNewCard("tuzhichongji", false));
-        jsonData.Add(CM.getOneNewCard("douqijinjie", false));
-        jsonData.Add(CM.getOneNewCard("pokongjinjie", false));
-        jsonData.Add(CM.getOneNewCard("tiebijinjie", false));
+        cards.Add(CM.getOneNewCard("huozhichongji", false));
+        cards.Add(CM.getOneNewCard("shuizhichongji", false));
+        cards.Add(CM.getOneNewCard("tuzhichongji", false));
+        cards.Add(CM.getOneNewCard("douqijinjie", false));
+        cards.Add(CM.getOneNewCard("pokongjinjie", false));
+        cards.Add(CM.getOneNewCard("tiebijinjie", false));
         // getSkin's result is compared by exact string, so it must match the "skin" values in
         // getSkinArray.
         if (getSkin(skin).Equals("monk") && rank >= 2)
         {
-            jsonData.Add(CM.getOneNewCard("zhuanzhu", false));
+            cards.Add(CM.getOneNewCard("zhuanzhu", false));
         }
         // This check and the next both pass at rank 2 and above, so barserkar's extras stack.
         if (getSkin(skin).Equals("barserkar") && rank >= 1)
         {
-            jsonData.Add(CM.getOneNewCard("shiqigaoang", false));
+            cards.Add(CM.getOneNewCard("shiqigaoang", false));
         }
         if (getSkin(skin).Equals("barserkar") && rank >= 2)
         {
-            jsonData.Add(CM.getOneNewCard("chengshengzhuiji", false));
+            cards.Add(CM.getOneNewCard("chengshengzhuiji", false));
         }
         if (getSkin(skin).Equals("monkey") && rank >= 2)
         {
-            jsonData.Add(CM.getOneNewCard("tianxiawushuang", false));
+            cards.Add(CM.getOneNewCard("tianxiawushuang", false));
         }
         if (getSkin(skin).Equals("pirate") && rank >= 1)
         {
-            jsonData.Add(CM.getOneNewCard("fengyi", false));
+            cards.Add(CM.getOneNewCard("fengyi", false));
         }
         if (getSkin(skin).Equals("sparta") && rank >= 1)
         {
-            jsonData.Add(CM.getOneNewCard("bubuweiying", false));
+            cards.Add(CM.getOneNewCard("bubuweiying", false));
         }
-        return jsonData;
+        return cards;
     }
 
     /// <summary>
