@@ -84,14 +84,14 @@ public class TalkLayer : MonoBehaviour
 
 	private void showDialog()
 	{
-		JsonData jsonData = _currentEvent[_j];
-		JsonData jsonData2 = jsonData["dialogue"];
+		JsonData step = _currentEvent[_j];
+		JsonData dialogue = step["dialogue"];
 		_arrow.SetActive(false);
 		_str = "";
 		// All dlg entries of one step are localised and joined into a single typed string.
-		for (int i = 0; i < jsonData2.Count; i++)
+		for (int i = 0; i < dialogue.Count; i++)
 		{
-			_str += L.getText(jsonData2[i]["dlg"].ToString());
+			_str += L.getText(dialogue[i]["dlg"].ToString());
 		}
 		_label.text = "";
 		// Starting at the threshold makes the first character appear on the next frame.
@@ -99,7 +99,7 @@ public class TalkLayer : MonoBehaviour
 		_clickFunc = "showfin";
 		// Without a char the portrait and name are hidden and the label widens to 700 to use the
 		// freed space.
-		if (!jsonData.isNotNull("char"))
+		if (!step.isNotNull("char"))
 		{
 			_charNode.gameObject.SetActive(false);
 			_name.gameObject.SetActive(false);
@@ -107,15 +107,15 @@ public class TalkLayer : MonoBehaviour
 			_label.GetComponent<RectTransform>().sizeDelta = new Vector2(700f, 70f);
 			return;
 		}
-		if (jsonData.isTrue("charOnRight"))
+		if (step.isTrue("charOnRight"))
 		{
 			_charNode.gameObject.SetActive(true);
 			_name.gameObject.SetActive(true);
 			_charNode.localPosition = new Vector3(320f, -237f, 0f);
 			_charNode.localScale = new Vector3(1f, 1f, 1f);
-			Sprite sprite = Resources.Load("Image/object/" + jsonData["char"], typeof(Sprite)) as Sprite;
+			Sprite sprite = Resources.Load("Image/object/" + step["char"], typeof(Sprite)) as Sprite;
 			_char.GetComponent<Image>().sprite = sprite;
-			_name.text = L.getText(jsonData["name"].ToString());
+			_name.text = L.getText(step["name"].ToString());
 			_name.transform.localPosition = new Vector3(150f, -135f, 0f);
 			_name.alignment = TextAnchor.UpperRight;
 			_label.transform.localPosition = new Vector3(-80f, -185f, 0f);
@@ -129,9 +129,9 @@ public class TalkLayer : MonoBehaviour
 			// The left-side portrait is mirrored by a negative x scale; the label shifts right to
 			// clear it.
 			_charNode.localScale = new Vector3(-1f, 1f, 1f);
-			Sprite sprite2 = Resources.Load("Image/object/" + jsonData["char"], typeof(Sprite)) as Sprite;
-			_char.GetComponent<Image>().sprite = sprite2;
-			_name.text = L.getText(jsonData["name"].ToString());
+			Sprite sprite = Resources.Load("Image/object/" + step["char"], typeof(Sprite)) as Sprite;
+			_char.GetComponent<Image>().sprite = sprite;
+			_name.text = L.getText(step["name"].ToString());
 			_name.transform.localPosition = new Vector3(-150f, -135f, 0f);
 			_name.alignment = TextAnchor.UpperLeft;
 			_label.transform.localPosition = new Vector3(80f, -185f, 0f);
@@ -162,11 +162,11 @@ public class TalkLayer : MonoBehaviour
 
 	public void toNextDialogue()
 	{
-		bool flag = false;
+		bool isFinished = false;
 		// isFinish ends the event at this step even if entries remain.
 		if (_currentEvent[_j].isTrue("isFinish"))
 		{
-			flag = true;
+			isFinished = true;
 		}
 		else
 		{
@@ -177,10 +177,10 @@ public class TalkLayer : MonoBehaviour
 			}
 			else
 			{
-				flag = true;
+				isFinished = true;
 			}
 		}
-		if (flag)
+		if (isFinished)
 		{
 			// Cleared before talkFinish is sent, so receivers already see no current event.
 			SM.getStatus()["event"] = null;
@@ -191,31 +191,31 @@ public class TalkLayer : MonoBehaviour
 
 	public void showStartTalk()
 	{
-		string text;
+		string eventName;
 		// The first play always gets the tutorial talk.
 		if (DB.getOption()["playTimes"].ToInt() == 1)
 		{
-			text = "tutor";
+			eventName = "tutor";
 		}
 		else
 		{
-			List<string> list = new List<string>
+			List<string> skins = new List<string>
 			{
 				"sparta", "pirate", "monkey", "cleric", "astrologian", "gothic", "fairy", "darkelf", "ninja", "cowboy",
 				"gunner"
 			};
 			// Removes the current skin's own intro so it is never picked; if the skin is not
 			// listed, all eleven stay.
-			for (int num = 0; num < list.Count; num++)
+			for (int i = 0; i < skins.Count; i++)
 			{
-				if (list[num].Equals(SM.getHero().getSkinJson(SM.getStatus()["skin"].ToInt())["skin"].ToString()))
+				if (skins[i].Equals(SM.getHero().getSkinJson(SM.getStatus()["skin"].ToInt())["skin"].ToString()))
 				{
-					list.RemoveAt(num);
+					skins.RemoveAt(i);
 					break;
 				}
 			}
-			text = "start_" + list[UnityEngine.Random.Range(0, list.Count)];
+			eventName = "start_" + skins[UnityEngine.Random.Range(0, skins.Count)];
 		}
-		showTalk(text);
+		showTalk(eventName);
 	}
 }
