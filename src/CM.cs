@@ -112,8 +112,8 @@ public class CM
 			if (_cards [card] ["rank"].ToInt () == 2 && cardPool [card].ToInt () > 0 && index > 0) {
 				pool.Add (card);
 			} else if (_cards [card] ["rank"].ToInt () < 2 && cardPool [card].ToInt () > 0) {
-				int num = cardPool [card].ToInt ();
-				for (int i = 0; i < num; i++) {
+				int copies = cardPool [card].ToInt ();
+				for (int i = 0; i < copies; i++) {
 					pool.Add (card);
 				}
 			}
@@ -308,15 +308,15 @@ public class CM
 		return card;
 	}
 
-	public static bool ClassEquals (string obj1, JsonData obj2)
+	public static bool ClassEquals (string className, JsonData cardClass)
 	{
 		bool res = false;
 		// Two nulls count as equal (a classless card matches the classless bucket); a single null
 		// never matches.
-		if (obj1 == null && obj2 == null) {
+		if (className == null && cardClass == null) {
 			res = true;
-		} else if (obj1 != null && obj2 != null) {
-			res = obj1.Equals (obj2.ToString ());
+		} else if (className != null && cardClass != null) {
+			res = className.Equals (cardClass.ToString ());
 		}
 		return res;
 	}
@@ -455,13 +455,13 @@ public class CM
 			// call only.
 			cards [i] ["isNew"] = false;
 		}
-		JsonData tempArr = getNextRandomIndexArray (cards, canequipIndex, mustequipIndex);
+		JsonData candidates = getNextRandomIndexArray (cards, canequipIndex, mustequipIndex);
 		// After each pick the candidates are rebuilt to exclude any card whose type and element
 		// pair is already equipped. Filling stops at num or when no candidate remains.
-		while (mustequipIndex.Count < num && tempArr.Count > 0) {
-			JsonData index = tempArr [UnityEngine.Random.Range (0, tempArr.Count)];
+		while (mustequipIndex.Count < num && candidates.Count > 0) {
+			JsonData index = candidates [UnityEngine.Random.Range (0, candidates.Count)];
 			mustequipIndex.Add (index);
-			tempArr = getNextRandomIndexArray (cards, canequipIndex, mustequipIndex);
+			candidates = getNextRandomIndexArray (cards, canequipIndex, mustequipIndex);
 		}
 		JsonData newequip = JsonMapper.ToObject ("[]");
 		JsonData newnoequip = JsonMapper.ToObject ("[]");
@@ -480,27 +480,27 @@ public class CM
 	}
 
 	/// <summary>
-	/// The result is a subset of temp that keeps temp's order. Candidates are removed only on a
-	/// type and element match, so two cards of the same type but different elements can both be
+	/// The result is a subset of candidates that keeps their order. Candidates are removed only on
+	/// a type and element match, so two cards of the same type but different elements can both be
 	/// chosen.
 	/// </summary>
-	static private JsonData getNextRandomIndexArray (JsonData cards, JsonData temp, JsonData indexResult)
+	static private JsonData getNextRandomIndexArray (JsonData cards, JsonData candidates, JsonData indexResult)
 	{
-		JsonData newtemp = JsonMapper.ToObject ("[]");
-		for (int i = 0; i < temp.Count; i++) {
+		JsonData remaining = JsonMapper.ToObject ("[]");
+		for (int i = 0; i < candidates.Count; i++) {
 			bool isNotSameFound = true;
 			for (int j = 0; j < indexResult.Count; j++) {
 				//如果箱子中的卡牌属性和已选的定制的卡牌相同，则不选取出来
-				if (cards [temp [i].ToInt ()] ["type"].ToString () == cards [indexResult [j].ToInt ()] ["type"].ToString () &&
-				                   cards [temp [i].ToInt ()] ["element"].ToString () == cards [indexResult [j].ToInt ()] ["element"].ToString ()) {
+				if (cards [candidates [i].ToInt ()] ["type"].ToString () == cards [indexResult [j].ToInt ()] ["type"].ToString () &&
+				                   cards [candidates [i].ToInt ()] ["element"].ToString () == cards [indexResult [j].ToInt ()] ["element"].ToString ()) {
 					isNotSameFound = false;
 				} 
 			}
 			if (isNotSameFound) {
-				newtemp.Add (temp [i]);
+				remaining.Add (candidates [i]);
 			}
 		}
-		return newtemp;
+		return remaining;
 	}
 
 
@@ -607,20 +607,20 @@ public class CM
 		JsonData poolR2 = JsonMapper.ToObject ("[]");
 		foreach (string k in cardPool.Keys) {
 			if (_cards [k] ["rank"].ToInt () == 0 && cardPool [k].ToInt () > 0) {
-				int num = cardPool [k].ToInt ();
-				for (int i = 0; i < num; i++) {
+				int copies = cardPool [k].ToInt ();
+				for (int i = 0; i < copies; i++) {
 					poolR2.Add (k);
 				}
 			}
 			if (_cards [k] ["rank"].ToInt () == 1 && cardPool [k].ToInt () > 0) {
-				int num = cardPool [k].ToInt ();
-				for (int i = 0; i < num; i++) {
+				int copies = cardPool [k].ToInt ();
+				for (int i = 0; i < copies; i++) {
 					poolR1.Add (k);
 				}
 			}
 			if (_cards [k] ["rank"].ToInt () == 2 && cardPool [k].ToInt () > 0) {
-				int num = cardPool [k].ToInt ();
-				for (int i = 0; i < num; i++) {
+				int copies = cardPool [k].ToInt ();
+				for (int i = 0; i < copies; i++) {
 					poolR0.Add (k);
 				}
 			}
@@ -648,15 +648,15 @@ public class CM
 			// The three rewards are distinct names, weighted by pool count.
 			if (index < 2) {
 				if (_cards [k] ["rank"].ToInt () == 1 && cardPool [k].ToInt () > 0) {
-					int num = cardPool [k].ToInt ();
-					for (int i = 0; i < num; i++) {
+					int copies = cardPool [k].ToInt ();
+					for (int i = 0; i < copies; i++) {
 						pool.Add (k);
 					}
 				}
 			} else {
 				if (_cards [k] ["rank"].ToInt () == 2 && cardPool [k].ToInt () > 0) {
-					int num = cardPool [k].ToInt ();
-					for (int i = 0; i < num; i++) {
+					int copies = cardPool [k].ToInt ();
+					for (int i = 0; i < copies; i++) {
 						pool.Add (k);
 					}
 				}
@@ -678,22 +678,22 @@ public class CM
 		
 		foreach (string k in cardPool.Keys) {
 			if (_cards [k] ["rank"].ToInt () == 0 && cardPool [k].ToInt () > 0) {
-				int num = cardPool [k].ToInt ();
+				int copies = cardPool [k].ToInt ();
 				// Past exp 56 each rank 0 card enters at most twice, which makes higher ranks
 				// relatively more likely.
 				if (exp > 56) {
-					num = Mathf.Min (2, cardPool [k].ToInt ());
+					copies = Mathf.Min (2, cardPool [k].ToInt ());
 				}
-				for (int i = 0; i < num; i++) {
+				for (int i = 0; i < copies; i++) {
 					pool.Add (k);
 				}
 				
 			} else if (_cards [k] ["rank"].ToInt () == 1 && cardPool [k].ToInt () > 0 && exp > 9) {
-				int num = cardPool [k].ToInt ();
+				int copies = cardPool [k].ToInt ();
 				if (exp < 31) {
-					num = 1;
+					copies = 1;
 				}
-				for (int i = 0; i < num; i++) {
+				for (int i = 0; i < copies; i++) {
 					pool.Add (k);
 				}
 			}

@@ -162,8 +162,8 @@ public class MissionMapLayer : MonoBehaviour
         bp2.color = new Color32(255, 255, 255, 255);
         if (_emitter == null)
         {
-            GameObject eo = (GameObject)Resources.Load(GC.getEmitter(backgroundIndex));
-            _emitter = Instantiate(eo, transform);
+            GameObject emitterPrefab = (GameObject)Resources.Load(GC.getEmitter(backgroundIndex));
+            _emitter = Instantiate(emitterPrefab, transform);
         }
         Tool.playBGM(GC.getBgm(backgroundIndex));
     }
@@ -182,8 +182,8 @@ public class MissionMapLayer : MonoBehaviour
         // The old emitter is kept for 0.5 s so the particles overlap the fade instead of vanishing
         // at once.
         Destroy(_emitter, 0.5f);
-        GameObject eo = (GameObject)Resources.Load(GC.getEmitter(_background));
-        _emitter = Instantiate(eo, transform);
+        GameObject emitterPrefab = (GameObject)Resources.Load(GC.getEmitter(_background));
+        _emitter = Instantiate(emitterPrefab, transform);
         backgroundPic1.GetComponent<SpriteRenderer>().DOFade(0, 1);
 
         // Invoke calls the parameterless loadScene, which reads _background at that moment.
@@ -466,8 +466,8 @@ public class MissionMapLayer : MonoBehaviour
         // of that battle's first monster.
         if (_mission["type"].ToString() == "boss" && _mission.isNotNull("battles"))
         {
-            int ri = UnityEngine.Random.Range(0, _mission["battles"].Count);
-            stageinfo["battle"] = _mission["battles"][ri];
+            int battleIndex = UnityEngine.Random.Range(0, _mission["battles"].Count);
+            stageinfo["battle"] = _mission["battles"][battleIndex];
             hint = "hint_" + stageinfo["battle"]["monsters"][0]["name"].ToString();
         }
         else

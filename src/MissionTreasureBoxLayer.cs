@@ -311,12 +311,12 @@ public class MissionTreasureBoxLayer : MonoBehaviour
             // total and its own.
             if (options["skinrank"][pieceList[i]["class"].ToString()][pieceList[i]["skin"].ToInt()].ToInt() < 3)
             {
-                JsonData par = Tool.copyJson(pieceList[i]);
-                par["weight"] = par["weight"].ToInt() + totalWeight;
+                JsonData availablePiece = Tool.copyJson(pieceList[i]);
+                availablePiece["weight"] = availablePiece["weight"].ToInt() + totalWeight;
 
-                totalWeight = par["weight"].ToInt();
+                totalWeight = availablePiece["weight"].ToInt();
 
-                availableList.Add(par);
+                availableList.Add(availablePiece);
             }
         }
 

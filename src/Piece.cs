@@ -15,8 +15,8 @@ public class Piece : MonoBehaviour
 	private void Start()
 	{
 		// Random size is applied only on the first Start, not on every reuse.
-		float num = UnityEngine.Random.Range(0.25f, 0.5f);
-		base.transform.localScale = new Vector3(num, num, num);
+		float scale = UnityEngine.Random.Range(0.25f, 0.5f);
+		base.transform.localScale = new Vector3(scale, scale, scale);
 	}
 
 	private void Update()
@@ -86,9 +86,9 @@ public class Piece : MonoBehaviour
 
 	public static Piece create(GameObjectLayer touchlayer)
 	{
-		Piece component = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Piece"), touchlayer.transform).GetComponent<Piece>();
-		touchlayer.addPiece(component);
-		return component;
+		Piece piece = UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/Piece"), touchlayer.transform).GetComponent<Piece>();
+		touchlayer.addPiece(piece);
+		return piece;
 	}
 
 	/// <summary>

@@ -316,37 +316,37 @@ public class SM
         // and 0 means no slots at all. The result stays within 0..6. Example: 25 cards with
         // cardEquipNum 4 give 3+2+1 = 6, and 30 cards with cardEquipNum 5 would give 8, capped at
         // 6.
-        int num = 3;
+        int slots = 3;
         if (getCards().Count >= 14)
         {
-            num += 1;
+            slots += 1;
         }
         if (getCards().Count >= 22)
         {
-            num += 1;
+            slots += 1;
         }
         if (getCards().Count >= 30)
         {
-            num += 1;
+            slots += 1;
         }
 
         if (_status["cardEquipNum"].ToInt() == 0)
         {
-            num = 0;
+            slots = 0;
         }
         else if (_status["cardEquipNum"].ToInt() != 3)
         {
-            num += _status["cardEquipNum"].ToInt() - 3;
+            slots += _status["cardEquipNum"].ToInt() - 3;
         }
-        if (num < 0)
+        if (slots < 0)
         {
-            num = 0;
+            slots = 0;
         }
-        if (num > 6)
+        if (slots > 6)
         {
-            num = 6;
+            slots = 6;
         }
-        return num;
+        return slots;
     }
 
     public static bool canUpgradeCard()
@@ -484,10 +484,10 @@ public class SM
                 }
             }
             // The pool must not be empty here.
-            int value1 = UnityEngine.Random.Range(0, attrs.Count);
-            JsonData attr1 = attrs[value1];
+            int firstIndex = UnityEngine.Random.Range(0, attrs.Count);
+            JsonData attr1 = attrs[firstIndex];
             ups.Add(attr1);
-            attrs.RemoveAt(value1);
+            attrs.RemoveAt(firstIndex);
             // The second pick excludes the first pick's type. When only one type is in the pool, a
             // single option is returned.
             JsonData tempAttrs = JsonMapper.ToObject("[]");
@@ -500,8 +500,8 @@ public class SM
             }
             if (tempAttrs.Count > 0)
             {
-                int value2 = UnityEngine.Random.Range(0, tempAttrs.Count);
-                JsonData attr2 = tempAttrs[value2];
+                int secondIndex = UnityEngine.Random.Range(0, tempAttrs.Count);
+                JsonData attr2 = tempAttrs[secondIndex];
                 ups.Add(attr2);
             }
             return ups;
@@ -632,15 +632,15 @@ public class SM
             // Columns are counted with arr.Count, so the board is taken as square.
             for (int j = 0; j < arr.Count; j++)
             {
-                JsonData item = arr[i][j];
-                if (item["type"].ToInt() == (int)TILETYPE.NORMAL)
+                JsonData tile = arr[i][j];
+                if (tile["type"].ToInt() == (int)TILETYPE.NORMAL)
                 {
                     int random = UnityEngine.Random.Range(0, colorArr.Count);
                     int color = colorArr[random];
                     colorArr.RemoveAt(random);
                     arr[i][j]["color"] = color;
                 }
-                else if (item["type"].ToInt() == (int)TILETYPE.TRAP)
+                else if (tile["type"].ToInt() == (int)TILETYPE.TRAP)
                 {
                     int random = UnityEngine.Random.Range(0, colorArr.Count);
                     int color = colorArr[random];
@@ -648,7 +648,7 @@ public class SM
                     arr[i][j]["color"] = color;
                     // Obstacle traps are always stone whatever their colour. Other traps take
                     // their kind from the colour: 1 is lava, 2 is ice and 3 is nail.
-                    if (item["trapType"].ToString() == "obstacle")
+                    if (tile["trapType"].ToString() == "obstacle")
                     {
                         arr[i][j]["trap"] = I.TRAP["stone"].getStatus();
                     }
@@ -670,7 +670,7 @@ public class SM
                     arr[i][j]["trap"]["x"] = i;
                     arr[i][j]["trap"]["y"] = j;
                     // trapType is only needed for the choice above and is cleared after it.
-                    item["trapType"] = null;
+                    tile["trapType"] = null;
                 }
             }
         }
@@ -696,8 +696,8 @@ public class SM
     {
         // Compares the talent, not the skin name. Names must match exactly, so "fairy" does not
         // match "fairy2".
-        bool rs = _status["talent"].ToString() == name; if (name2 != null) rs = rs || _status["talent"].ToString() == name2;
-        return rs;
+        bool matches = _status["talent"].ToString() == name; if (name2 != null) matches = matches || _status["talent"].ToString() == name2;
+        return matches;
     }
 
     public static void initSkinParam()
@@ -852,7 +852,7 @@ public class SM
     }
     public static int hasBuff(string buffName, JsonData arg1)
     {
-        int num = 0;
+        int result = 0;
         int i = 0;
         // After the break, i stays on the matched buff, and the Release checks below read that
         // buff's plus through it.
@@ -860,13 +860,13 @@ public class SM
         {
             if (_status["buff"][i]["name"].ToString() == buffName)
             {
-                num = 1;
+                result = 1;
                 break;
             }
         }
-        if (num == 1 && buffName == "Release")
+        if (result == 1 && buffName == "Release")
         {
-            num = 0;
+            result = 0;
             JsonData buff = getBuff("Release");
             // arg1 selects which Release effect is asked about. 2 needs only the buff, 3 needs lv
             // 2 or more, and 1 needs lv 3 or more. Cases 2 and 1 return 2 when the plus is
@@ -874,55 +874,55 @@ public class SM
             switch (arg1.ToInt())
             {
                 case 2:
-                    num = 1;
+                    result = 1;
                     if (_status["buff"][i].isNotNull("plus") && (_status["buff"][i]["plus"].ToString() == "kongmingquan"))
                     {
-                        num = 2;
+                        result = 2;
                     }
                     break;
 
                 case 3:
                     if (buff["lv"].ToInt() >= 2)
                     {
-                        num = 1;
+                        result = 1;
                     }
                     break;
 
                 case 1:
                     if (buff["lv"].ToInt() >= 3)
                     {
-                        num = 1;
+                        result = 1;
                         if (_status["buff"][i].isNotNull("plus") && (_status["buff"][i]["plus"].ToString() == "kongmingquan"))
                         {
-                            num = 2;
+                            result = 2;
                         }
                     }
                     break;
             }
         }
-        else if (num == 1 && buffName == "Smoke")
+        else if (result == 1 && buffName == "Smoke")
         {
             // Smoke: arg1 is a point, and the result is 1 only when that point is in the buff's
             // arr.
-            num = 0;
+            result = 0;
             JsonData buff = getBuff("Smoke");
             for (i = 0; i < buff["arr"].Count; i++)
             {
                 if ((buff["arr"][i]["x"].ToInt() == arg1["x"].ToInt()) && (buff["arr"][i]["y"].ToInt() == arg1["y"].ToInt()))
                 {
-                    num = 1;
+                    result = 1;
                     break;
                 }
             }
         }
-        else if (((num == 1) && (buffName == "Dagger")) && ((arg1 != null) && (getBuff("Dagger")["plus"].ToString() == "shoulijian")))
+        else if (((result == 1) && (buffName == "Dagger")) && ((arg1 != null) && (getBuff("Dagger")["plus"].ToString() == "shoulijian")))
         {
             if (arg1.ToInt() == 3)
             {
-                num = 0;
+                result = 0;
             }
         }
-        return num;
+        return result;
     }
     public static JsonData getBuff(string buffName)
     {
@@ -938,7 +938,7 @@ public class SM
 
     public static bool isNewPassive(string passive, int x, int y)
     {
-        bool _b1 = false;
+        bool isActive = false;
         if (_status["class"].ToString() == I.PASSIVE[passive]["CHAR"].ToString() || I.PASSIVE[passive]["CHAR"].ToString() == "all")
         {
             // The passive must fit the class and, if it has a COLOR, the tile's colour. The
@@ -947,11 +947,11 @@ public class SM
             {
                 if (Tool.indexOf(_status["passive"][GC.elementName[_tiles[x][y]["color"].ToInt()]], passive) > -1)
                 {
-                    _b1 = true;
+                    isActive = true;
                 }
             }
         }
-        return _b1;
+        return isActive;
     }
 
     //------------
@@ -1577,16 +1577,16 @@ public class SM
         {
             for (int j = 0; j < _tiles[i].Count; j++)
             {
-                JsonData item = _tiles[i][j];
-                if (item["type"].ToInt() == (int)TILETYPE.NORMAL)
+                JsonData tile = _tiles[i][j];
+                if (tile["type"].ToInt() == (int)TILETYPE.NORMAL)
                 {
                     int random = UnityEngine.Random.Range(0, colorArr.Count);
                     int color = colorArr[random].ToInt();
                     colorArr.RemoveAt(random);
                     _tiles[i][j]["color"] = color;
-                    item["changeColor"] = true;
+                    tile["changeColor"] = true;
                 }
-                else if (item["type"].ToInt() == (int)TILETYPE.TRAP)
+                else if (tile["type"].ToInt() == (int)TILETYPE.TRAP)
                 {
                     int random = UnityEngine.Random.Range(0, colorArr.Count);
                     int color = colorArr[random].ToInt();
@@ -1595,7 +1595,7 @@ public class SM
 
                     // A movable trap gets a new trap matching its new colour. Any other trap keeps
                     // its trap and is only recoloured.
-                    if (item["trap"].isTrue("canMove"))
+                    if (tile["trap"].isTrue("canMove"))
                     {
                         if (color == 1)
                         {
@@ -1612,7 +1612,7 @@ public class SM
                     }
                     _tiles[i][j]["trap"]["x"] = i;
                     _tiles[i][j]["trap"]["y"] = j;
-                    item["changeColor"] = true;
+                    tile["changeColor"] = true;
                 }
             }
         }
@@ -1829,10 +1829,10 @@ public class SM
     {
         // Adds background + 1 experience, one point at a time, so no threshold is skipped.
         // Example: background 1 with exp 4 reaches 6 and queues one cardGet event tagged exp 5.
-        int gen = _status["background"].ToInt() + 1;
+        int expGain = _status["background"].ToInt() + 1;
 
         JsonData eventExpArea = JsonMapper.ToObject("{\"2\":\"cardGet\",\"5\":\"cardGet\",\"9\":\"cardGet\",\"11\":\"cardGet\",\"15\":\"cardGet\",\"20\":\"cardGet\",\"26\":\"cardGet\",\"31\":\"cardGet\",\"40\":\"cardGet\",\"49\":\"cardGet\",\"56\":\"cardGet\",\"68\":\"cardGet\",\"75\":\"cardGet\",\"80\":\"cardGet\",\"90\":\"cardGet\",\"100\":\"cardGet\",\"120\":\"cardGet\",\"150\":\"cardGet\"}");
-        for (int i = 0; i < gen; i++)
+        for (int i = 0; i < expGain; i++)
         {
             _status["exp"] = _status["exp"].ToInt() + 1;
             if (eventExpArea.isNotNull(_status["exp"].ToString()))
@@ -1869,14 +1869,14 @@ public class SM
       "upgrade",
       "copy"
     };
-        List<string> rt = new List<string>();
+        List<string> types = new List<string>();
         for (int i = 0; i < num; i++)
         {
             int value = UnityEngine.Random.Range(0, cardTypes.Count);
-            rt.Add(cardTypes[value]);
+            types.Add(cardTypes[value]);
             cardTypes.RemoveAt(value);
         }
-        return rt;
+        return types;
 
     }
     public static void randomAttrMap()
@@ -2035,42 +2035,43 @@ public class SM
         {
             JsonData arr = JsonMapper.ToObject("[]");
             // The int Range excludes its upper bound, so each column gets 3 to 5 tiles.
-            int num_2 = UnityEngine.Random.Range(3, 6);
-            List<int> level1 = new List<int> {
+            int tileCount = UnityEngine.Random.Range(3, 6);
+            List<int> rows = new List<int> {
         0,
         1,
         2,
         3
       };
-            List<int> random_2 = new List<int> {
+            List<int> highRows = new List<int> {
         4,
         5,
         6
       };
-            // Removes 7 - num_2 of the seven row slots, alternating between rows 0-3 and rows 4-6
-            // and starting with rows 0-3, so each column keeps num_2 tiles. Example: num_2 = 3
-            // removes four slots, two from each group, leaving two low rows and one high row.
-            for (int j = 0; j < 7 - num_2; j++)
+            // Removes 7 - tileCount of the seven row slots, alternating between rows 0-3 and rows
+            // 4-6 and starting with rows 0-3, so each column keeps tileCount tiles. Example:
+            // tileCount = 3 removes four slots, two from each group, leaving two low rows and one
+            // high row.
+            for (int j = 0; j < 7 - tileCount; j++)
             {
                 if ((j % 2) == 1)
                 {
-                    int randomIndex = UnityEngine.Random.Range(0, random_2.Count);
-                    random_2.RemoveAt(randomIndex);
+                    int randomIndex = UnityEngine.Random.Range(0, highRows.Count);
+                    highRows.RemoveAt(randomIndex);
                 }
                 else
                 {
-                    int randomIndex = UnityEngine.Random.Range(0, level1.Count);
-                    level1.RemoveAt(randomIndex);
+                    int randomIndex = UnityEngine.Random.Range(0, rows.Count);
+                    rows.RemoveAt(randomIndex);
                 }
             }
             // Rows 0-3 all lie below rows 4-6, so appending keeps y ascending. Links are stored as
             // list indexes of the next column, not as y values.
-            level1.AddRange(random_2);
-            for (int j = 0; j < level1.Count; j++)
+            rows.AddRange(highRows);
+            for (int j = 0; j < rows.Count; j++)
             {
                 JsonData tile = new JsonData();
                 tile["x"] = i;
-                tile["y"] = level1[j];
+                tile["y"] = rows[j];
                 // Columns 2 and 10 are always a shown +1 mov tile; every other column draws from
                 // the class pool.
                 if (i != 2 && i != 10)

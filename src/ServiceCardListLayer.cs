@@ -66,10 +66,10 @@ public class ServiceCardListLayer : MonoBehaviour
         GameObject card_prefab = (GameObject)Resources.Load("Prefabs/Card1");
         for (int i = 0; i < this._cardList.Count; i++)
         {
-            GameObject item = GameObject.Instantiate(card_prefab, this._context.transform);
-            item.GetComponent<Card>().init(this._cardList[i]);
-            item.GetComponent<Card>().setIndex(i);
-            item.transform.localPosition = new Vector3(101 + (i % 6) * (103.6f), -85.6f - 160 * Mathf.Floor(i / 6), 0);
+            GameObject cardObject = GameObject.Instantiate(card_prefab, this._context.transform);
+            cardObject.GetComponent<Card>().init(this._cardList[i]);
+            cardObject.GetComponent<Card>().setIndex(i);
+            cardObject.transform.localPosition = new Vector3(101 + (i % 6) * (103.6f), -85.6f - 160 * Mathf.Floor(i / 6), 0);
         }
 
         //設定費用
@@ -149,8 +149,8 @@ public class ServiceCardListLayer : MonoBehaviour
                 // opens.
                 if (allCards[i].isTrue("skillmark") && list.Count < maxQty)
                 {
-                    JsonData cardnum = allCards[i];
-                    list.Add(cardnum);
+                    JsonData markedCard = allCards[i];
+                    list.Add(markedCard);
                 }
             }
 
@@ -222,8 +222,8 @@ public class ServiceCardListLayer : MonoBehaviour
         this._arrow.SetActive(false);
 
         //当前
-        GameObject item = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
-        this._currentCard = item.GetComponent<Card>();
+        GameObject currentCardObject = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
+        this._currentCard = currentCardObject.GetComponent<Card>();
         this._currentCard.init(this._cardList[cardNum]);
         this._currentCard.setCanTouch(false);
         this._currentCard.showHideDetail(true);
@@ -242,8 +242,8 @@ public class ServiceCardListLayer : MonoBehaviour
             this._arrow.SetActive(true);
             this._arrow.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
 
-            GameObject item1 = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
-            this._newCard = item1.GetComponent<Card>();
+            GameObject newCardObject = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
+            this._newCard = newCardObject.GetComponent<Card>();
             this._newCard.init(card);
             this._newCard.setCanTouch(false);
             this._newCard.transform.localPosition = new Vector3(120, 0, 0);
@@ -263,8 +263,8 @@ public class ServiceCardListLayer : MonoBehaviour
         else if (this._type == 1)//複製
         {
             JsonData cardInfo = Tool.copyJson(this._cardList[cardNum]);
-            GameObject item1 = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
-            this._newCard = item1.GetComponent<Card>();
+            GameObject newCardObject = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
+            this._newCard = newCardObject.GetComponent<Card>();
             this._newCard.init(cardInfo);
             this._newCard.setCanTouch(false);
             this._newCard.transform.localPosition = new Vector3(0, 0, 0);
@@ -346,8 +346,8 @@ public class ServiceCardListLayer : MonoBehaviour
             SM.addCard(newCard);
             //抽新卡
             GameObject card_prefab = (GameObject)Resources.Load("Prefabs/Card1");
-            GameObject item1 = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
-            this._newCard = item1.GetComponent<Card>();
+            GameObject newCardObject = GameObject.Instantiate(card_prefab, this._confirmContext.transform);
+            this._newCard = newCardObject.GetComponent<Card>();
             this._newCard.init(newCard);
             this._newCard.setCanTouch(false);
             this._newCard.showHideDetail(true);
@@ -403,8 +403,8 @@ public class ServiceCardListLayer : MonoBehaviour
         {
             type = 1;
         }
-        JsonData par = JsonMapper.ToObject("{\"index\":" + type + ",\"cost\":0}");
-        this.initLayer(par, "genieFinish");
+        JsonData conf = JsonMapper.ToObject("{\"index\":" + type + ",\"cost\":0}");
+        this.initLayer(conf, "genieFinish");
     }
     /// <summary>
     /// Runs when a genie action is confirmed or skipped. It clears the pending card-get list and

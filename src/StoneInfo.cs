@@ -27,34 +27,34 @@ public class StoneInfo : MonoBehaviour
 	/// </summary>
 	public void showStoneInfo(JsonData tile)
 	{
-		int num = 0;
-		bool flag = true;
+		int slot = 0;
+		bool hasEnoughStars = true;
 		JsonData option = DB.getOption();
-		foreach (string item in tile["stoneDestory"].Keys)
+		foreach (string element in tile["stoneDestory"].Keys)
 		{
-			requireIcons[num].gameObject.SetActive(true);
-			requireLabels[num].gameObject.SetActive(true);
-			Sprite sprite = Resources.Load("Image/icon/icon_" + item, typeof(Sprite)) as Sprite;
-			requireIcons[num].sprite = sprite;
+			requireIcons[slot].gameObject.SetActive(true);
+			requireLabels[slot].gameObject.SetActive(true);
+			Sprite sprite = Resources.Load("Image/icon/icon_" + element, typeof(Sprite)) as Sprite;
+			requireIcons[slot].sprite = sprite;
 			// Shows owned/required; e.g. 3 stars owned against 5 needed reads "3/5" in red and
 			// disables goButton.
-			requireLabels[num].text = option["stars"][item][0].ToString() + "/" + tile["stoneDestory"][item];
-			if (tile["stoneDestory"][item].ToInt() > option["stars"][item][0].ToInt())
+			requireLabels[slot].text = option["stars"][element][0].ToString() + "/" + tile["stoneDestory"][element];
+			if (tile["stoneDestory"][element].ToInt() > option["stars"][element][0].ToInt())
 			{
-				requireLabels[num].color = new Color32(230, 141, 144, byte.MaxValue);
-				flag = false;
+				requireLabels[slot].color = new Color32(230, 141, 144, byte.MaxValue);
+				hasEnoughStars = false;
 			}
 			else
 			{
-				requireLabels[num].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+				requireLabels[slot].color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 			}
-			num++;
+			slot++;
 		}
 		if (tile.isTrue("canRemove"))
 		{
 			goButton.gameObject.SetActive(true);
 			hint.SetActive(true);
-			goButton.interactable = flag;
+			goButton.interactable = hasEnoughStars;
 		}
 		else
 		{
@@ -62,9 +62,9 @@ public class StoneInfo : MonoBehaviour
 			hint.SetActive(false);
 		}
 		// Hides slots left over from a previously shown tile with more requirements.
-		if (num < requireIcons.Length)
+		if (slot < requireIcons.Length)
 		{
-			for (int i = num; i < requireIcons.Length; i++)
+			for (int i = slot; i < requireIcons.Length; i++)
 			{
 				requireIcons[i].gameObject.SetActive(false);
 				requireLabels[i].gameObject.SetActive(false);

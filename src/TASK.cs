@@ -102,13 +102,13 @@ public class Destroy : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_1", info["param"][0].ToString());
+        string desc = L.getText("task_1", info["param"][0].ToString());
         if (hasProgress)
         {
             // Adds progress such as " [2/3]".
-            text = text + " [" + this._num + "/" + _info["param"][0] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][0] + "]";
         }
-        return text;
+        return desc;
     }
     public override void initTask()
     {
@@ -140,12 +140,12 @@ public class HurtLessThen : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_2", info["param"][0]);
+        string desc = L.getText("task_2", info["param"][0]);
         if (hasProgress)
         {
-            text = text + " [" + this._num + "/" + _info["param"][0] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][0] + "]";
         }
-        return text;
+        return desc;
     }
     public override void iHurt(JsonData attack, JsonData attacker)
     {
@@ -175,12 +175,12 @@ public class KillMonster : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_3", info["param"][0].ToString());
+        string desc = L.getText("task_3", info["param"][0].ToString());
         if (hasProgress)
         {
-            text = text + " [" + this._num + "/" + _info["param"][0] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][0] + "]";
         }
-        return text;
+        return desc;
     }
     public override void iKillMons(JsonData monster, string color)
     {
@@ -286,12 +286,12 @@ public class KillMonsterLessThen : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_14", info["param"][0].ToString(), L.getText(info["param"][1]));
+        string desc = L.getText("task_14", info["param"][0].ToString(), L.getText(info["param"][1]));
         if (hasProgress)
         {
-            text = text + " [" + this._num + "/" + _info["param"][0] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][0] + "]";
         }
-        return text;
+        return desc;
     }
     public override void iKillMons(JsonData monster, string color)
     {
@@ -426,12 +426,12 @@ public class RoundLessThen : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_13", info["param"][0]);
+        string desc = L.getText("task_13", info["param"][0]);
         if (hasProgress)
         {
-            text = text + " [" + this._num + "/" + _info["param"][0] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][0] + "]";
         }
-        return text;
+        return desc;
     }
     public override void iRound()
     {
@@ -458,12 +458,12 @@ public class StepLessThen : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_11", info["param"][0]);
+        string desc = L.getText("task_11", info["param"][0]);
         if (hasProgress)
         {
-            text = text + " [" + this._num + "/" + _info["param"][0] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][0] + "]";
         }
-        return text;
+        return desc;
     }
     public override void iMove(JsonData tile)
     {
@@ -490,13 +490,13 @@ public class TotalHitMoreThen : iTask
     }
     public override string getDescByInfo(JsonData info, bool hasProgress)
     {
-        string text = L.getText("task_12", L.getText("task_" + info["param"][0]), info["param"][1].ToString());
+        string desc = L.getText("task_12", L.getText("task_" + info["param"][0]), info["param"][1].ToString());
         if (hasProgress)
         {
             // The target shown is param[1], the damage total, not param[0].
-            text = text + " [" + this._num + "/" + _info["param"][1] + "]";
+            desc = desc + " [" + this._num + "/" + _info["param"][1] + "]";
         }
-        return text;
+        return desc;
     }
     public override void iHitMons(JsonData attack, JsonData mon)
     {

@@ -116,13 +116,13 @@ public class Tool
     /// Wraps the int in JsonData so it compares as a JSON value. Returns -1 when not found or not
     /// an array.
     /// </summary>
-    public static int indexOf(JsonData array, int object1)
+    public static int indexOf(JsonData array, int value)
     {
         if (array != null && array.IsArray)
         {
             for (int i = 0; i < array.Count; i++)
             {
-                if (array[i].Equals(new JsonData(object1)))
+                if (array[i].Equals(new JsonData(value)))
                 {
                     return i;
                 }
@@ -147,15 +147,15 @@ public class Tool
         return result;
     }
     /// <summary>
-    /// Compares each element with object1 exactly as passed, with no wrapping.
+    /// Compares each element with value exactly as passed, with no wrapping.
     /// </summary>
-    public static int indexOf(JsonData array, object object1)
+    public static int indexOf(JsonData array, object value)
     {
         if (array != null && array.IsArray)
         {
             for (int i = 0; i < array.Count; i++)
             {
-                if (array[i].Equals(object1))
+                if (array[i].Equals(value))
                 {
                     return i;
                 }
@@ -163,13 +163,13 @@ public class Tool
         }
         return -1;
     }
-    public static int indexOf(JsonData array, string object1)
+    public static int indexOf(JsonData array, string value)
     {
         if (array != null && array.IsArray)
         {
             for (int i = 0; i < array.Count; i++)
             {
-                if (array[i].Equals(new JsonData(object1)))
+                if (array[i].Equals(new JsonData(value)))
                 {
                     return i;
                 }
@@ -180,16 +180,16 @@ public class Tool
     /// <summary>
     /// Null-safe equality: two nulls match, but one null never does.
     /// </summary>
-    public static bool NewEquals(object obj1, object obj2)
+    public static bool NewEquals(object left, object right)
     {
         bool result = false;
-        if (obj1 == null && obj2 == null)
+        if (left == null && right == null)
         {
             result = true;
         }
-        else if (obj1 != null && obj2 != null)
+        else if (left != null && right != null)
         {
-            result = obj1.Equals(obj2);
+            result = left.Equals(right);
         }
         return result;
     }
@@ -279,26 +279,26 @@ public class Tool
         return isTrue(json, id, true);
     }
     /// <summary>
-    /// False for non-arrays, indexes past the end, or a value that is not exactly obj.
+    /// False for non-arrays, indexes past the end, or a value that is not exactly expected.
     /// </summary>
-    public static bool isTrue(JsonData json, int id, bool obj)
+    public static bool isTrue(JsonData json, int id, bool expected)
     {
-        return json.IsArray && json.Count > id && json[id].Equals(new JsonData(obj));
+        return json.IsArray && json.Count > id && json[id].Equals(new JsonData(expected));
     }
     /// <summary>
     /// A missing key gives false.
     /// </summary>
-    public static bool isTrue(JsonData json, string id, bool obj)
+    public static bool isTrue(JsonData json, string id, bool expected)
     {
-        return json.ContainsKey(id) && json[id].Equals(new JsonData(obj));
+        return json.ContainsKey(id) && json[id].Equals(new JsonData(expected));
     }
-    public static bool isTrue(JsonData json, string id, string obj)
+    public static bool isTrue(JsonData json, string id, string expected)
     {
-        return json.ContainsKey(id) && json[id].Equals(new JsonData(obj));
+        return json.ContainsKey(id) && json[id].Equals(new JsonData(expected));
     }
-    public static bool isTrue(JsonData json, string id, int obj)
+    public static bool isTrue(JsonData json, string id, int expected)
     {
-        return json.ContainsKey(id) && json[id].Equals(new JsonData(obj));
+        return json.ContainsKey(id) && json[id].Equals(new JsonData(expected));
     }
     private static MonoBehaviour _mainLayer;
     public static void setScene(MonoBehaviour layer)
