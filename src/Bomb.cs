@@ -44,7 +44,7 @@ public class Bomb : MonoBehaviour
         q.Append(_bomb.transform.parent.transform.DOBlendableLocalMoveBy(cc.point( 0.0444444455f, 0.08888889f), 0.05f));
 
         _red.gameObject.SetActive(true);
-        _red.transform.setOpacity((int)0);//透明
+        _red.transform.setOpacity(0);//透明
         _red.DOFade( 1, 0.5f);
         
         // Fires as the red fade-in ends. _red is reset to transparent so the next blast starts
@@ -52,7 +52,7 @@ public class Bomb : MonoBehaviour
         this.scheduleOnce(()=>{
             Tool.playSE("se_bomb");
             _red.gameObject.SetActive(false);
-            _red.transform.setOpacity((int)0);//透明
+            _red.transform.setOpacity(0);//透明
             this.gameObject.SetActive(false);
         },0.5f);      
       

@@ -104,8 +104,8 @@ public class Monster : MonoBehaviour {
         }
 
         if (isShow) _hurt.gameObject.SetActive(true);
-        _hurt.transform.DOScale(new Vector3(ratio, ratio, ratio), (float)0.5);
-        _hurt.DOFade(0, (float)0.5);
+        _hurt.transform.DOScale(new Vector3(ratio, ratio, ratio), 0.5f);
+        _hurt.DOFade(0, 0.5f);
     }
 
     public void updateMonster(JsonData monster) {
@@ -144,13 +144,13 @@ public class Monster : MonoBehaviour {
         _target.GetComponent<SpriteRenderer>().sprite = sp;
 
         _target.gameObject.SetActive(true);
-        _target.transform.localPosition = new Vector3((float)-0.22222222, (float)-0.22222222, 0);
+        _target.transform.localPosition = new Vector3(-0.22222222f, -0.22222222f, 0);
         // Four 0.2 s moves (0.8 s in total) bring the marker in to rest at the local origin.
         Sequence seq = DOTween.Sequence();
-        seq.Append(_target.transform.DOLocalMove(new Vector3((float)-0.22222222, (float)0.11111111, 0), (float)0.2));
-        seq.Append(_target.transform.DOLocalMove(new Vector3((float)-0.11111111, (float)0.04444445, 0), (float)0.2));
-        seq.Append(_target.transform.DOLocalMove(new Vector3((float)0.04444445, (float)-0.06666667, 0), (float)0.2));
-        seq.Append(_target.transform.DOLocalMove(new Vector3(0, 0, 0), (float)0.2));
+        seq.Append(_target.transform.DOLocalMove(new Vector3(-0.22222222f, 0.11111111f, 0), 0.2f));
+        seq.Append(_target.transform.DOLocalMove(new Vector3(-0.11111111f, 0.04444445f, 0), 0.2f));
+        seq.Append(_target.transform.DOLocalMove(new Vector3(0.04444445f, -0.06666667f, 0), 0.2f));
+        seq.Append(_target.transform.DOLocalMove(new Vector3(0, 0, 0), 0.2f));
     }
 
     public void removeTarget() {
@@ -163,7 +163,7 @@ public class Monster : MonoBehaviour {
 
     public void castSkill() {
         // Jumps back to the local origin, so the body is expected to rest there.
-        _png.transform.DOLocalJump(new Vector3(0, 0, 0), (float)0.44444445, 1, (float)0.30000001192092896);
+        _png.transform.DOLocalJump(new Vector3(0, 0, 0), 0.44444445f, 1, 0.3f);
     }
 
     public void setLocalZOrder(int z) {
