@@ -139,10 +139,10 @@ new Vector2Int(-1, 0)
 for(int i = 0;i < ards.Count; i++) {
 if (noRightTile(nowx + ards[i].x, nowy + ards[i].y)) continue;
 LitJson.JsonData t = SM.getTiles()[nowx + ards[i].x][nowy + ards[i].y];
-if (ExtensionMethods.ToInt(t["type"]) == 8 && ExtensionMethods.isTrue(t["trap"], "canMove")) {
+if (ExtensionMethods.ToInt(t["type"]) == (int)TILETYPE.TRAP && ExtensionMethods.isTrue(t["trap"], "canMove")) {
 _lObject.destoryTrap(t["trap"]);
 t["trap"] = null;
-t["type"] = 2;
+t["type"] = (int)TILETYPE.NORMAL;
 passiveAction = "xianjingjiechu";
 }
 }
@@ -794,7 +794,7 @@ monsters[i]["isBeAttacked"] = true;
 for(int i = 0;i < areas2.Count; i++) {
 for(int j = 0;j < areas2[i].Count; j++) {
 if (areas2[i][j].Equals(true)) {
-if (ExtensionMethods.ToInt(SM.getTiles()[i][j]["type"]) == 8) {
+if (ExtensionMethods.ToInt(SM.getTiles()[i][j]["type"]) == (int)TILETYPE.TRAP) {
 if (!ExtensionMethods.isTrue(SM.getTiles()[i][j]["trap"], "canMove")) {
 heroAttacks.Add(LitJson.JsonMapper.ToObject("{\"target\":-3"
 + ",\"s\":" + cc.p(path[currentStepNum - 1].point.x, path[currentStepNum - 1].point.y).ToJson()
@@ -831,7 +831,7 @@ passiveAction = "xianfazhiren";
 for(int i = 0;i < areas.Count; i++) {
 for(int j = 0;j < areas[i].Count; j++) {
 if (areas[i][j].Equals(true)) {
-if (ExtensionMethods.ToInt(SM.getTiles()[i][j]["type"]) == 8) {
+if (ExtensionMethods.ToInt(SM.getTiles()[i][j]["type"]) == (int)TILETYPE.TRAP) {
 if (!ExtensionMethods.isTrue(SM.getTiles()[i][j]["trap"], "canMove")) {
 int attTia = 1;
 if (SM.isNewPassive("pohuai", nowx, nowy)) {

@@ -41,7 +41,7 @@ public partial class GameLayer : MonoBehaviour
       
       if(path[i].isFlash && SM.isSkin("ninja","ninja2")){//过闪现点
         Vector3 vt = path[i].passTile;
-        if(SM.getTiles()[(int)vt.x][(int)vt.y]["type"].ToInt() == 3 || SM.getTiles()[(int)vt.x][(int)vt.y]["type"].ToInt() == 5){
+        if(SM.getTiles()[(int)vt.x][(int)vt.y]["type"].ToInt() == (int)TILETYPE.MONSTER || SM.getTiles()[(int)vt.x][(int)vt.y]["type"].ToInt() == 5){
           JsonData monster = SM.getTiles()[(int)vt.x][(int)vt.y]["monster"];
           if(!monster.isTrue("isdead")){
             int ninjaDefLost = 2;
@@ -100,9 +100,9 @@ public partial class GameLayer : MonoBehaviour
             for(int j=0;j<dirList.Count;j++){
               if(!noRightTile(x+dirList[j].x,y+dirList[j].y)){
                 JsonData tileData = SM.getTiles()[x+dirList[j].x][y+dirList[j].y];
-                if(tileData["type"].ToInt() == 8 && !tileData["trap"].isTrue("canMove")){
+                if(tileData["type"].ToInt() == (int)TILETYPE.TRAP && !tileData["trap"].isTrue("canMove")){
                   noRightPlace = false;
-                }else if(tileData["type"].ToInt() == 3 || tileData["type"].ToInt() == 5){
+                }else if(tileData["type"].ToInt() == (int)TILETYPE.MONSTER || tileData["type"].ToInt() == 5){
                   if(!tileData["monster"].isTrue("isdead")){
                     noRightPlace = false;
                   }
@@ -171,7 +171,7 @@ public partial class GameLayer : MonoBehaviour
       // traps stack. Each trap is refreshed whether or not it hit.
       for(int i=0;i<tiles.Count;i++){
         for(int j=0;j< tiles[i].Count;j++){
-          if(tiles[i][j]["type"].ToInt() == 8){
+          if(tiles[i][j]["type"].ToInt() == (int)TILETYPE.TRAP){
             if(I.TRAP[tiles[i][j]["trap"]["name"].ToString()].getAttackArea(
               i,j,tiles[i][j]["trap"]["form"].ToInt()
             )[x][y].Equals(true)){
@@ -216,7 +216,7 @@ public partial class GameLayer : MonoBehaviour
     if(!isRepeat && SM.hasBuff("Smoke",cc.p(x,y)) == 1){
       pathLoseEnergy = false;
     }
-    if(tiles[x][y]["type"].ToInt() == 8 && tiles[x][y]["trap"].isTrue("canMove")){//在移动陷阱上面
+    if(tiles[x][y]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[x][y]["trap"].isTrue("canMove")){//在移动陷阱上面
       if(
         SM.isNewPassive("tahuoxingxue",x,y)||
         SM.isNewPassive("tahuoxingxue2",x,y)||

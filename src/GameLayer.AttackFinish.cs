@@ -161,7 +161,7 @@ public partial class GameLayer : MonoBehaviour
                         }
 
 
-                        SM.getTiles()[attacks[i]["e"]["x"].ToInt()][attacks[i]["e"]["y"].ToInt()]["type"] = 2;
+                        SM.getTiles()[attacks[i]["e"]["x"].ToInt()][attacks[i]["e"]["y"].ToInt()]["type"] = (int)TILETYPE.NORMAL;
                         SM.getTiles()[attacks[i]["e"]["x"].ToInt()][attacks[i]["e"]["y"].ToInt()]["trap"] = null;
 
                         // Destroying a trap with chengshengzhuiji2 grants +2 stepup.
@@ -469,13 +469,13 @@ public partial class GameLayer : MonoBehaviour
                             newMonsters.Add(smnew3);
                             newMonsters.Add(smnew4);
                             JsonData tiles = SM.getTiles();
-                            tiles[smnew1["x"].ToInt()][smnew1["y"].ToInt()]["type"] = 3;
+                            tiles[smnew1["x"].ToInt()][smnew1["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             tiles[smnew1["x"].ToInt()][smnew1["y"].ToInt()]["monster"] = smnew1;
-                            tiles[smnew2["x"].ToInt()][smnew2["y"].ToInt()]["type"] = 3;
+                            tiles[smnew2["x"].ToInt()][smnew2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             tiles[smnew2["x"].ToInt()][smnew2["y"].ToInt()]["monster"] = smnew2;
-                            tiles[smnew3["x"].ToInt()][smnew3["y"].ToInt()]["type"] = 3;
+                            tiles[smnew3["x"].ToInt()][smnew3["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             tiles[smnew3["x"].ToInt()][smnew3["y"].ToInt()]["monster"] = smnew3;
-                            tiles[smnew4["x"].ToInt()][smnew4["y"].ToInt()]["type"] = 3;
+                            tiles[smnew4["x"].ToInt()][smnew4["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             tiles[smnew4["x"].ToInt()][smnew4["y"].ToInt()]["monster"] = smnew4;
                             //计算血量
                             JsonData bossAttack =

@@ -30,10 +30,10 @@ public partial class GameLayer : MonoBehaviour {
 			for (int jl = 0; jl < cancheckArr.Count; jl++) {
 				for (int jw = 0; jw < cancheckArr [jl].Count; jw++) {
 					if (cancheckArr [jl] [jw].Equals (true)) {
-						if (tiles [jl] [jw] ["type"].ToInt () == 8 && tiles [jl] [jw] ["trap"].isTrue ("canMove")) {
+						if (tiles [jl] [jw] ["type"].ToInt () == (int)TILETYPE.TRAP && tiles [jl] [jw] ["trap"].isTrue ("canMove")) {
 							_lObject.destoryTrap (tiles [jl] [jw] ["trap"]);
 							tiles [jl] [jw] ["trap"] = null;
-							tiles [jl] [jw] ["type"] = 2;
+							tiles [jl] [jw] ["type"] = (int)TILETYPE.NORMAL;
 						}
 					}
 				}
@@ -148,13 +148,13 @@ public partial class GameLayer : MonoBehaviour {
 							newMonsters.Add (slimegreen2);
 
 							JsonData tiles = SM.getTiles();
-							tiles[slimeblue["x"].ToInt()][slimeblue["y"].ToInt()]["type"] = 3;
+							tiles[slimeblue["x"].ToInt()][slimeblue["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							tiles[slimeblue["x"].ToInt()][slimeblue["y"].ToInt()]["monster"] = slimeblue;
-							tiles[slimegreen["x"].ToInt()][slimegreen["y"].ToInt()]["type"] = 3;
+							tiles[slimegreen["x"].ToInt()][slimegreen["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							tiles[slimegreen["x"].ToInt()][slimegreen["y"].ToInt()]["monster"] = slimegreen;
-							tiles[slimeblue2["x"].ToInt()][slimeblue2["y"].ToInt()]["type"] = 3;
+							tiles[slimeblue2["x"].ToInt()][slimeblue2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							tiles[slimeblue2["x"].ToInt()][slimeblue2["y"].ToInt()]["monster"] = slimeblue2;
-							tiles[slimegreen2["x"].ToInt()][slimegreen2["y"].ToInt()]["type"] = 3;
+							tiles[slimegreen2["x"].ToInt()][slimegreen2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							tiles[slimegreen2["x"].ToInt()][slimegreen2["y"].ToInt()]["monster"] = slimegreen2;
 							// The king's damage number is shown together with the split animation,
 							// so it is kept out of skillAttr.

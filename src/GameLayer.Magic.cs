@@ -119,7 +119,7 @@ public partial class GameLayer : MonoBehaviour
             for (int j = 0; j < tiles[i].Count; j++)
             {
                 JsonData tile = tiles[i][j];
-                if (tile["type"].ToInt() == 2 && tile["color"].ToInt() != color)
+                if (tile["type"].ToInt() == (int)TILETYPE.NORMAL && tile["color"].ToInt() != color)
                 {
                     array.Add(cc.p(i, j));
                 }
@@ -353,7 +353,7 @@ public partial class GameLayer : MonoBehaviour
         {
             for (int j = 0; j < test[i].Count; j++)
             {
-                if (test[i][j]["type"].ToInt() != 2)
+                if (test[i][j]["type"].ToInt() != (int)TILETYPE.NORMAL)
                 {
                     continue;
                 }

@@ -131,13 +131,13 @@ public partial class GameLayer : MonoBehaviour {
 				newMonsters.Add(blue2);
 				newMonsters.Add(green2);
 				JsonData tilesNow = SM.getTiles();
-				tilesNow[blue1["x"].ToInt()][blue1["y"].ToInt()]["type"] = 3;
+				tilesNow[blue1["x"].ToInt()][blue1["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 				tilesNow[blue1["x"].ToInt()][blue1["y"].ToInt()]["monster"] = blue1;
-				tilesNow[green1["x"].ToInt()][green1["y"].ToInt()]["type"] = 3;
+				tilesNow[green1["x"].ToInt()][green1["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 				tilesNow[green1["x"].ToInt()][green1["y"].ToInt()]["monster"] = green1;
-				tilesNow[blue2["x"].ToInt()][blue2["y"].ToInt()]["type"] = 3;
+				tilesNow[blue2["x"].ToInt()][blue2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 				tilesNow[blue2["x"].ToInt()][blue2["y"].ToInt()]["monster"] = blue2;
-				tilesNow[green2["x"].ToInt()][green2["y"].ToInt()]["type"] = 3;
+				tilesNow[green2["x"].ToInt()][green2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 				tilesNow[green2["x"].ToInt()][green2["y"].ToInt()]["monster"] = green2;
 
 				isNormalMonster = false;

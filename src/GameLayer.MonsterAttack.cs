@@ -120,7 +120,7 @@ public partial class GameLayer : MonoBehaviour
 
             // This applies only on a movable type 8 trap tile. The base variants of these passives
             // add nothing here, level 2 adds 2 attack, and level 3 adds 2 attack and 2 defence.
-            if (tiles[x][y]["type"].ToInt() == 8 && tiles[x][y]["trap"].isTrue("canMove"))
+            if (tiles[x][y]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[x][y]["trap"].isTrue("canMove"))
             {
                 if (SM.isNewPassive("tahuoxingxue", x, y) || SM.isNewPassive("tahuoxingxue2", x, y) || SM.isNewPassive("tahuoxingxue3", x, y)
                 || SM.isNewPassive("panbingzhe", x, y) || SM.isNewPassive("panbingzhe2", x, y) || SM.isNewPassive("panbingzhe3", x, y)

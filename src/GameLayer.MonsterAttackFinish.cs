@@ -266,16 +266,16 @@ public partial class GameLayer : MonoBehaviour
 							makeUpMonsters.Add(newMonster4);
 
 							LitJson.JsonData map = SM.getTiles();
-							map[newMonster1["x"].ToInt()][newMonster1["y"].ToInt()]["type"] = 3;
+							map[newMonster1["x"].ToInt()][newMonster1["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							map[newMonster1["x"].ToInt()][newMonster1["y"].ToInt()]["monster"] = newMonster1;
 
-							map[newMonster2["x"].ToInt()][newMonster2["y"].ToInt()]["type"] = 3;
+							map[newMonster2["x"].ToInt()][newMonster2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							map[newMonster2["x"].ToInt()][newMonster2["y"].ToInt()]["monster"] = newMonster2;
 
-							map[newMonster3["x"].ToInt()][newMonster3["y"].ToInt()]["type"] = 3;
+							map[newMonster3["x"].ToInt()][newMonster3["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							map[newMonster3["x"].ToInt()][newMonster3["y"].ToInt()]["monster"] = newMonster3;
 
-							map[newMonster4["x"].ToInt()][newMonster4["y"].ToInt()]["type"] = 3;
+							map[newMonster4["x"].ToInt()][newMonster4["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
 							map[newMonster4["x"].ToInt()][newMonster4["y"].ToInt()]["monster"] = newMonster4;
 
 							// The boss's damage is shown through its own bossAttack, so it is kept

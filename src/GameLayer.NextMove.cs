@@ -36,7 +36,7 @@ public partial class GameLayer : MonoBehaviour
             // The hero's tile consumes its trap: the data is cleared and the tile becomes plain
             // type 2.
             tiles[(int)p.x][(int)p.y]["trap"] = null;
-            tiles[(int)p.x][(int)p.y]["type"] = 2;
+            tiles[(int)p.x][(int)p.y]["type"] = (int)TILETYPE.NORMAL;
         }
 
         //回合结束
@@ -252,11 +252,11 @@ public partial class GameLayer : MonoBehaviour
             for (int j = 0; j < tiles.Count; j++)
             {
                 JsonData tile = tiles[i][j];
-                if (tile["type"].ToInt() == 2 && tile["color"].ToInt() == color)
+                if (tile["type"].ToInt() == (int)TILETYPE.NORMAL && tile["color"].ToInt() == color)
                 {
                     // Only tiles of type 2 with the given colour get a trap. Type 2 is what a tile
                     // gets once its trap is cleared, and type 8 marks a tile that holds one.
-                    tiles[i][j]["type"] = 8;
+                    tiles[i][j]["type"] = (int)TILETYPE.TRAP;
                     if (color == 1)
                     {
                         tiles[i][j]["trap"] = I.TRAP["lava"].getStatus();
@@ -294,7 +294,7 @@ public partial class GameLayer : MonoBehaviour
         {
             for (int j = 0; j < tiles.Count; j++)
             {
-                if (tiles[i][j]["type"].ToInt() == 2)
+                if (tiles[i][j]["type"].ToInt() == (int)TILETYPE.NORMAL)
                 {
                     // This keeps tiles whose Chebyshev distance from the start is above 1, so no
                     // stone lands on the start or its eight neighbours. With start (4,4), (5,5)
@@ -316,7 +316,7 @@ public partial class GameLayer : MonoBehaviour
             JsonData c = ps[ran];
             changePs.Add(c);
             ps.RemoveAt(ran);
-            tiles[c["x"].ToInt()][c["y"].ToInt()]["type"] = 8;
+            tiles[c["x"].ToInt()][c["y"].ToInt()]["type"] = (int)TILETYPE.TRAP;
             tiles[c["x"].ToInt()][c["y"].ToInt()]["trap"] = I.TRAP["stone"].getStatus();
             tiles[c["x"].ToInt()][c["y"].ToInt()]["trap"]["drop"] = "";
             tiles[c["x"].ToInt()][c["y"].ToInt()]["trap"]["x"] = c["x"].ToInt();
@@ -361,7 +361,7 @@ public partial class GameLayer : MonoBehaviour
             int x = (int)startpoint.x + poss[i].x;
             int y = (int)startpoint.y + poss[i].y;
             // This counts the open tiles among the eight neighbours of the start point.
-            if (x > 0 && x < 9 && y > 0 && y < 9 && tiles[x][y]["type"].ToInt() == 2)
+            if (x > 0 && x < 9 && y > 0 && y < 9 && tiles[x][y]["type"].ToInt() == (int)TILETYPE.NORMAL)
             {
                 num++;
             }
@@ -378,7 +378,7 @@ public partial class GameLayer : MonoBehaviour
             for (int j = 0; j < tiles[i].Count; j++)
             {
                 //墓碑倒计时
-                if (tiles[i][j]["type"].ToInt() == 8 && tiles[i][j]["trap"]["name"].ToString() == "tomb")
+                if (tiles[i][j]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[i][j]["trap"]["name"].ToString() == "tomb")
                 {
                     JsonData trap = tiles[i][j]["trap"];
                     // A tomb counts down one per move and becomes a monster when wait reaches 0.
@@ -400,7 +400,7 @@ public partial class GameLayer : MonoBehaviour
                         newMonster["y"] = j;
                         //加入到生成队列中
                         newMonsters.Add(newMonster);
-                        tiles[i][j]["type"] = 3;
+                        tiles[i][j]["type"] = (int)TILETYPE.MONSTER;
                         tiles[i][j]["monster"] = newMonster;
 
                         //显示转变动画
@@ -419,7 +419,7 @@ public partial class GameLayer : MonoBehaviour
                     // hold back new drops.
                     monstercount++;
                 }
-                if (tiles[i][j]["type"].ToInt() == 2 && i != startpoint.x && j != startpoint.y && !tiles[i][j].isTrue("isFlag") && !tiles[i][j].isTrue("hppotion") &&
+                if (tiles[i][j]["type"].ToInt() == (int)TILETYPE.NORMAL && i != startpoint.x && j != startpoint.y && !tiles[i][j].isTrue("isFlag") && !tiles[i][j].isTrue("hppotion") &&
                     !tiles[i][j].isTrue("mppotion"))
                 {
                     //8相邻格子是否大于等于3(墓碑落下判定)
@@ -433,8 +433,8 @@ public partial class GameLayer : MonoBehaviour
                         {
                             // A neighbour is open when it is empty or holds a trap marked canMove.
                             // A tile needs at least four open neighbours to take a tomb.
-                            if (tiles[x][y]["type"].ToInt() == 2 ||
-                                tiles[x][y]["type"].ToInt() == 8 && tiles[x][y]["trap"].isTrue("canMove"))
+                            if (tiles[x][y]["type"].ToInt() == (int)TILETYPE.NORMAL ||
+                                tiles[x][y]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[x][y]["trap"].isTrue("canMove"))
                             {
                                 count++;
                             }
@@ -502,7 +502,7 @@ public partial class GameLayer : MonoBehaviour
                 int x = tombs[ran]["x"].ToInt();
                 int y = tombs[ran]["y"].ToInt();
                 tombs.RemoveAt(ran);
-                tiles[x][y]["type"] = 8;
+                tiles[x][y]["type"] = (int)TILETYPE.TRAP;
                 tiles[x][y]["trap"] = I.TRAP["tomb"].getStatus();
                 tiles[x][y]["trap"]["x"] = x;
                 tiles[x][y]["trap"]["y"] = y;

@@ -36,7 +36,7 @@ public partial class GameLayer : MonoBehaviour
 					bool isFourRequirement = true;
 					int pathPointX = (int)path[i].point.x;
 					int pathPointY = (int)path[i].point.y;
-					if((int)tiles[pathPointX][pathPointY]["type"]==8 && tiles[pathPointX][pathPointY]["trap"].isTrue("canMove")){
+					if((int)tiles[pathPointX][pathPointY]["type"]==(int)TILETYPE.TRAP && tiles[pathPointX][pathPointY]["trap"].isTrue("canMove")){
 						// A passable trap costs nothing when any of these passives applies at that
 						// tile.
 						if ((SM.isNewPassive("tahuoxingxue",pathPointX,pathPointY))||(SM.isNewPassive("tahuoxingxue2",pathPointX,pathPointY))||(SM.isNewPassive("tahuoxingxue3",pathPointX,pathPointY))||
@@ -96,7 +96,7 @@ public partial class GameLayer : MonoBehaviour
 			if (!noRightTile(pointX, pointY))
 			{
 				int type = (int)tiles[pointX][pointY]["type"];
-				if (type == 0 || type == 2 || (type == 8 && tiles[pointX][pointY]["trap"].isTrue("canMove")))
+				if (type == 0 || type == (int)TILETYPE.NORMAL || (type == (int)TILETYPE.TRAP && tiles[pointX][pointY]["trap"].isTrue("canMove")))
 				{
 					if (isContainPoint(passedByPoints, cc.point(pointX, pointY)))
 					{
@@ -112,7 +112,7 @@ public partial class GameLayer : MonoBehaviour
 						tilesTags[pointX][pointY] = 1;
 						continue;
 					}
-					else if (((int)tiles[pointX][pointY]["type"] == 8)
+					else if (((int)tiles[pointX][pointY]["type"] == (int)TILETYPE.TRAP)
 							 && tiles[pointX][pointY]["trap"].isTrue("canMove")
 							 && (SM.isNewPassive("tahuoxingxue", pointX, pointY)
 								 || SM.isNewPassive("tahuoxingxue2", pointX, pointY)
@@ -133,13 +133,13 @@ public partial class GameLayer : MonoBehaviour
 				}
 				if (SM.isSkin("ninja", "ninja2"))
 				{
-					if ((type == 3)
+					if ((type == (int)TILETYPE.MONSTER)
 						||(type == 5)
-						|| ((type == 8) && !tiles[pointX][pointY]["trap"].isTrue("canMove")))
+						|| ((type == (int)TILETYPE.TRAP) && !tiles[pointX][pointY]["trap"].isTrue("canMove")))
 					{
 						float jumpX = pointX + direction.x;
 						float jumpY = pointY + direction.y;
-						if (type == 3 || type == 5)
+						if (type == (int)TILETYPE.MONSTER || type == 5)
 						{
 							//Jump boss
 							if (tiles[pointX][pointY]["monster"].isTrue("isBigBoss"))
@@ -167,7 +167,7 @@ public partial class GameLayer : MonoBehaviour
 						}
 						
 						type = (int)tiles[pointX][pointY]["type"];
-						if (type == 0 || type == 2 || (type == 8 && tiles[pointX][pointY]["trap"].isTrue("canMove")))
+						if (type == 0 || type == (int)TILETYPE.NORMAL || (type == (int)TILETYPE.TRAP && tiles[pointX][pointY]["trap"].isTrue("canMove")))
 						{
 							// A ninja jump needs a step left unless the landing tile has Smoke.
 							if (step <= 0 && SM.hasBuff("Smoke",cc.p(pointX,pointY)) != 1)
@@ -197,7 +197,7 @@ public partial class GameLayer : MonoBehaviour
 			// gives (6,1).
 			Vector3 start = cc.point(8 - startPoint.x, 8 - startPoint.y);
 			int startType = (int)tiles[(int)start.x][(int)start.y]["type"];
-			if (startType == 2 || (startType == 8 && tiles[(int)start.x][(int)start.y]["trap"].isTrue("canMove")))
+			if (startType == (int)TILETYPE.NORMAL || (startType == (int)TILETYPE.TRAP && tiles[(int)start.x][(int)start.y]["trap"].isTrue("canMove")))
 			{
 				for (int i = 1; i < path.Count; i++)
 				{
@@ -268,7 +268,7 @@ public partial class GameLayer : MonoBehaviour
 						}
 						int type = (int)tiles[pointX][pointY]["type"];
 						bool isChargeOver = false;
-						if (type == 2 || (type == 8 && tiles[pointX][pointY]["trap"].isTrue("canMove")))
+						if (type == (int)TILETYPE.NORMAL || (type == (int)TILETYPE.TRAP && tiles[pointX][pointY]["trap"].isTrue("canMove")))
 						{
 							isChargeOver = true;
 							for (int a2 = 0; a2 < path.Count; a2++)
@@ -502,7 +502,7 @@ public partial class GameLayer : MonoBehaviour
 					}
 					int type = (int)tiles[pointX][pointY]["type"];
 					bool isChargeOver = false;
-					if (type == 2 || (type == 8 && tiles[pointX][pointY]["trap"].isTrue("canMove")))
+					if (type == (int)TILETYPE.NORMAL || (type == (int)TILETYPE.TRAP && tiles[pointX][pointY]["trap"].isTrue("canMove")))
 					{
 						isChargeOver = true;
 						for (int a2 = 0; a2 < path.Count; a2++)
@@ -557,7 +557,7 @@ public partial class GameLayer : MonoBehaviour
 		int flytime = 0;
 		Vector3 start = cc.point(8 - lastPoint.x, 8 - lastPoint.y);
 		int startType = (int)SM.getTiles()[(int)start.x][(int)start.y]["type"];
-		if (startType == 2 || (startType == 8 && SM.getTiles()[(int)start.x][(int)start.y]["trap"].isTrue("canMove")))
+		if (startType == (int)TILETYPE.NORMAL || (startType == (int)TILETYPE.TRAP && SM.getTiles()[(int)start.x][(int)start.y]["trap"].isTrue("canMove")))
 		{
 			for (int i = 1; i < path.Count; i++)
 			{

@@ -133,7 +133,7 @@ public partial class GameLayer : MonoBehaviour {
 		}
 		for(int i = 0; i < tiles.Count; i++) {
 			for(int j = 0; j < tiles[i].Count; j++) {
-				if(tiles[i][j]["type"].ToInt() == 8) {
+				if(tiles[i][j]["type"].ToInt() == (int)TILETYPE.TRAP) {
 					JsonData area = I.TRAP[tiles[i][j]["trap"]["name"].ToString()].getAttackArea(i, j, tiles[i][j]["trap"]["form"].ToInt());
 					_lTiles.addAttackArea(area, i, j, false, false, false);
 				}

@@ -486,7 +486,7 @@ public partial class GameLayer : MonoBehaviour
 			//陷阱摧毁动画
 			_lObject.destoryTrap (tiles [x] [y] ["trap"]);
 			tiles [x] [y] ["trap"] = null;
-			tiles [x] [y] ["type"] = 2;
+			tiles [x] [y] ["type"] = (int)TILETYPE.NORMAL;
 		}, j * 0.1f);
 	}
 

@@ -163,16 +163,16 @@ public partial class GameLayer : MonoBehaviour {
 
                             JsonData t = SM.getTiles();
 
-                            t[s1["x"].ToInt()][s1["y"].ToInt()]["type"] = 3;
+                            t[s1["x"].ToInt()][s1["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             t[s1["x"].ToInt()][s1["y"].ToInt()]["monster"] = s1;
 
-                            t[s2["x"].ToInt()][s2["y"].ToInt()]["type"] = 3;
+                            t[s2["x"].ToInt()][s2["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             t[s2["x"].ToInt()][s2["y"].ToInt()]["monster"] = s2;
 
-                            t[s3["x"].ToInt()][s3["y"].ToInt()]["type"] = 3;
+                            t[s3["x"].ToInt()][s3["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             t[s3["x"].ToInt()][s3["y"].ToInt()]["monster"] = s3;
 
-                            t[s4["x"].ToInt()][s4["y"].ToInt()]["type"] = 3;
+                            t[s4["x"].ToInt()][s4["y"].ToInt()]["type"] = (int)TILETYPE.MONSTER;
                             t[s4["x"].ToInt()][s4["y"].ToInt()]["monster"] = s4;
 
                             showInHurtList = false;

@@ -54,7 +54,7 @@ public partial class GameLayer : MonoBehaviour
 				if (p[i].isFlash && SM.isSkin("ninja", "ninja2"))
 				{
 					Vector3 passTile = p[i].passTile;
-					if (tiles[(int)passTile.x][(int)passTile.y]["type"].ToInt() == 3 || tiles[(int)passTile.x][(int)passTile.y]["type"].ToInt() == 5)
+					if (tiles[(int)passTile.x][(int)passTile.y]["type"].ToInt() == (int)TILETYPE.MONSTER || tiles[(int)passTile.x][(int)passTile.y]["type"].ToInt() == 5)
 					{
 						LitJson.JsonData passMonster = tiles[(int)passTile.x][(int)passTile.y]["monster"];
 						if (! passMonster.isTrue("isdead"))
@@ -178,11 +178,11 @@ public partial class GameLayer : MonoBehaviour
 									if (SM.getTiles().isNotNull((int)p[i].point.x + (int)directions[d].x) && SM.getTiles()[(int)p[i].point.x + (int)directions[d].x].isNotNull((int)p[i].point.y + (int)directions[d].y))
 									{
 										LitJson.JsonData neighborTile = SM.getTiles()[(int)p[i].point.x + (int)directions[d].x][(int)p[i].point.y + (int)directions[d].y];
-										if (neighborTile["type"].ToInt() == 8 && ! neighborTile["trap"].isTrue("canMove"))
+										if (neighborTile["type"].ToInt() == (int)TILETYPE.TRAP && ! neighborTile["trap"].isTrue("canMove"))
 										{
 											isClear = false;
 										}
-										else if (neighborTile["type"].ToInt() == 3 || neighborTile["type"].ToInt() == 5)
+										else if (neighborTile["type"].ToInt() == (int)TILETYPE.MONSTER || neighborTile["type"].ToInt() == 5)
 										{
 											if (! neighborTile["monster"].isTrue("isdead"))
 											{
@@ -387,7 +387,7 @@ public partial class GameLayer : MonoBehaviour
 						// Only movable traps trigger this. The base passive gives only the free
 						// step, level 2 adds +2 att, and level 3 adds +2 att and +2 def, all on
 						// the snapshot.
-						if (tile["type"].ToInt() == 8 && tile["trap"].isTrue("canMove"))
+						if (tile["type"].ToInt() == (int)TILETYPE.TRAP && tile["trap"].isTrue("canMove"))
 						{
 							if (SM.isNewPassive("tahuoxingxue2", (int)p[i].point.x, (int)p[i].point.y))
 							{
@@ -404,7 +404,7 @@ public partial class GameLayer : MonoBehaviour
 					}
 					if (SM.isNewPassive("panbingzhe", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("panbingzhe2", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("panbingzhe3", (int)p[i].point.x, (int)p[i].point.y))
 					{
-						if (tile["type"].ToInt() == 8 && tile["trap"].isTrue("canMove"))
+						if (tile["type"].ToInt() == (int)TILETYPE.TRAP && tile["trap"].isTrue("canMove"))
 						{
 							if (SM.isNewPassive("panbingzhe2", (int)p[i].point.x, (int)p[i].point.y))
 							{
@@ -421,7 +421,7 @@ public partial class GameLayer : MonoBehaviour
 					}
 					if (SM.isNewPassive("handizhanxue", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("handizhanxue2", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("handizhanxue3", (int)p[i].point.x, (int)p[i].point.y))
 					{
-						if (tile["type"].ToInt() == 8 && tile["trap"].isTrue("canMove"))
+						if (tile["type"].ToInt() == (int)TILETYPE.TRAP && tile["trap"].isTrue("canMove"))
 						{
 							if (SM.isNewPassive("handizhanxue2", (int)p[i].point.x, (int)p[i].point.y))
 							{
@@ -480,7 +480,7 @@ public partial class GameLayer : MonoBehaviour
 						{
 							// Any trap on the board whose attack area covers this tile marks the
 							// step red, unless the tile carries one of the three trap passives.
-							if (tiles[d][g]["type"].ToInt() == 8 && I.TRAP[tiles[d][g]["trap"]["name"].ToString()].getAttackArea(d, g, tiles[d][g]["trap"]["form"].ToInt())[(int)p[i].point.x][(int)p[i].point.y].Equals(true))
+							if (tiles[d][g]["type"].ToInt() == (int)TILETYPE.TRAP && I.TRAP[tiles[d][g]["trap"]["name"].ToString()].getAttackArea(d, g, tiles[d][g]["trap"]["form"].ToInt())[(int)p[i].point.x][(int)p[i].point.y].Equals(true))
 							{
 								bool isDangerous = true;
 								if (SM.isNewPassive("tahuoxingxue", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("tahuoxingxue2", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("tahuoxingxue3", (int)p[i].point.x, (int)p[i].point.y))
@@ -947,7 +947,7 @@ public partial class GameLayer : MonoBehaviour
 							if (! noRightTile((int)p[i].point.x + (int)trapOffsets[d].x, (int)p[i].point.y + (int)trapOffsets[d].y))
 							{
 								LitJson.JsonData nearTile = tiles[(int)p[i].point.x + (int)trapOffsets[d].x][(int)p[i].point.y + (int)trapOffsets[d].y];
-								if (nearTile["type"].ToInt() == 8 && nearTile["trap"].isTrue("canMove"))
+								if (nearTile["type"].ToInt() == (int)TILETYPE.TRAP && nearTile["trap"].isTrue("canMove"))
 								{
 									passive = LitJson.JsonMapper.ToObject("{ \"name\":\"xianjingjiechu\"}");
 								}
@@ -1332,7 +1332,7 @@ public partial class GameLayer : MonoBehaviour
 					{
 						for (g = 0; g < attackArea[d].Count; g++)
 						{
-							if (attackArea[d][g].Equals(true) && tiles[d][g]["type"].ToInt() == 8 && ! tiles[d][g]["trap"].isTrue("canMove"))
+							if (attackArea[d][g].Equals(true) && tiles[d][g]["type"].ToInt() == (int)TILETYPE.TRAP && ! tiles[d][g]["trap"].isTrue("canMove"))
 							{
 								if (SM.isNewPassive("pohuai", (int)p[i].point.x, (int)p[i].point.y) || SM.isNewPassive("pohuai2", (int)p[i].point.x, (int)p[i].point.y))
 								{

@@ -198,7 +198,7 @@ public class GameObjectLayer : MonoBehaviour
                 }
             }
         }
-        else if (tileInfo["type"].ToInt() == 3)
+        else if (tileInfo["type"].ToInt() == (int)TILETYPE.MONSTER)
         {
             //添加一个怪物实例    
             iMonster monsterInfo = I.MONSTERS[tileInfo["monster"]["name"].ToString()];
@@ -248,7 +248,7 @@ public class GameObjectLayer : MonoBehaviour
                 }
             }
         }
-        else if (tileInfo["type"].ToInt() == 8)
+        else if (tileInfo["type"].ToInt() == (int)TILETYPE.TRAP)
         {
             //如果有物体
             var skinLable = (GameObject)Resources.Load("Prefabs/Trap");
@@ -871,7 +871,7 @@ public class GameObjectLayer : MonoBehaviour
                         int x = p[i].chargeRoute[j]["x"].ToInt();
                         int y = p[i].chargeRoute[j]["y"].ToInt();
                         //如果有陷阱
-                        if (tiles[x][y]["type"].ToInt() == 8 && tiles[x][y]["trap"].isTrue("canMove"))
+                        if (tiles[x][y]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[x][y]["trap"].isTrue("canMove"))
                         {
                             // Each movable trap on the route is removed at j * 0.1 s, when the
                             // charge reaches that tile at 0.1 s per tile.
@@ -920,7 +920,7 @@ public class GameObjectLayer : MonoBehaviour
                     // checks see the tile as cleared.
                     destoryTrap(tiles[(int)p[i - 1].point.x][(int)p[i - 1].point.y]["trap"]);
                     tiles[(int)p[i - 1].point.x][(int)p[i - 1].point.y]["trap"] = null;
-                    tiles[(int)p[i - 1].point.x][(int)p[i - 1].point.y]["type"] = 2;
+                    tiles[(int)p[i - 1].point.x][(int)p[i - 1].point.y]["type"] = (int)TILETYPE.NORMAL;
                 }
 
                 //如果有烟雾，销毁之
@@ -1041,7 +1041,7 @@ public class GameObjectLayer : MonoBehaviour
            {
                destoryTrap(tiles[x][y]["trap"]);
                tiles[x][y]["trap"] = null;
-               tiles[x][y]["type"] = 2;
+               tiles[x][y]["type"] = (int)TILETYPE.NORMAL;
            }, j * 0.1f);
     }
 
@@ -1532,7 +1532,7 @@ public class GameObjectLayer : MonoBehaviour
             for (int j = 0; j < tiles[i].Count; j++)
             {
                 //如果有要掉落的陷阱
-                if (tiles[i][j].isTrue("drop") && tiles[i][j]["type"].ToInt() == 8)
+                if (tiles[i][j].isTrue("drop") && tiles[i][j]["type"].ToInt() == (int)TILETYPE.TRAP)
                 {
                     JsonData tileInfo = tiles[i][j];
                     //添加一个陷阱
@@ -1791,7 +1791,7 @@ public class GameObjectLayer : MonoBehaviour
             for (int j = 0; j < tiles[i].Count; j++)
             {
                 //如果有陷阱
-                if (tiles[i][j]["type"].ToInt() == 8 && tiles[i][j]["trap"].isTrue("canMove"))
+                if (tiles[i][j]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[i][j]["trap"].isTrue("canMove"))
                 {
                     // Only movable traps are destroyed, and the tile data is left as is.
                     // createAllTrap can rebuild the same traps from the same tiles.
@@ -1813,7 +1813,7 @@ public class GameObjectLayer : MonoBehaviour
         {
             for (int j = 0; j < tiles[i].Count; j++)
             {
-                if (tiles[i][j]["type"].ToInt() == 8 && tiles[i][j]["trap"].isTrue("canMove"))
+                if (tiles[i][j]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[i][j]["trap"].isTrue("canMove"))
                 {
                     // This pairs with destoryAllTraps: it rebuilds every movable trap with no drop
                     // or fade.

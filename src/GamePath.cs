@@ -305,7 +305,7 @@ public class GamePath
                 // the slide goes to (4,2).
                 _tempPath.Add(newtempPoint);
                 //冰块寒冰
-                if (tiles[(int)newpoint.x][(int)newpoint.y]["type"].ToInt() == 8 && tiles[(int)newpoint.x][(int)newpoint.y]["trap"]["name"].ToString().Equals("ice")
+                if (tiles[(int)newpoint.x][(int)newpoint.y]["type"].ToInt() == (int)TILETYPE.TRAP && tiles[(int)newpoint.x][(int)newpoint.y]["trap"]["name"].ToString().Equals("ice")
                     && !newtempPoint.isBarserkarCharge 
                     && !SM.isNewPassive("panbingzhe", (int)newpoint.x, (int)newpoint.y)
                     && !SM.isNewPassive("panbingzhe2", (int)newpoint.x, (int)newpoint.y)
@@ -318,7 +318,7 @@ public class GamePath
                     if (tiles.isNotNull(nextx) && tiles[nextx].isNotNull(nexty))
                     {
                         int type = tiles[nextx][nexty]["type"].ToInt();
-                        if (type == 0 || type == 2 || (type == 8 && tiles[nextx][nexty]["trap"].isTrue("canMove")))
+                        if (type == 0 || type == (int)TILETYPE.NORMAL || (type == (int)TILETYPE.TRAP && tiles[nextx][nexty]["trap"].isTrue("canMove")))
                         {
                             bool repeat = false;
                             // A tile already in _currentPath also stops the slide.
