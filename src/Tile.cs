@@ -45,27 +45,27 @@ public class Tile : MonoBehaviour
 		}
 		// Picks one of four top variants (Range max is exclusive) and one of 2 by 5 board
 		// variants.
-		int num = UnityEngine.Random.Range(1, 5);
-		string text = "tile_top" + num;
-		Sprite sprite = (Resources.Load("Image/tiles/" + text, typeof(Sprite)) as Sprite);
-		top.GetComponent<SpriteRenderer>().sprite = sprite;
+		int topVariant = UnityEngine.Random.Range(1, 5);
+		string topName = "tile_top" + topVariant;
+		Sprite topSprite = (Resources.Load("Image/tiles/" + topName, typeof(Sprite)) as Sprite);
+		top.GetComponent<SpriteRenderer>().sprite = topSprite;
 		// top and realtop always get the same color.
 		Color32 color = randomColor(GC.color[GC.colorName[tileInfo["color"].ToInt()]]);
 		top.GetComponent<SpriteRenderer>().color = color;
 		realtop.GetComponent<SpriteRenderer>().color = color;
-		Sprite sprite2 = (Resources.Load(GC.getTileBottom(background), typeof(Sprite)) as Sprite);
-		bottom.GetComponent<SpriteRenderer>().sprite = sprite2;
-		int num2 = UnityEngine.Random.Range(0, 2);
-		int num3 = UnityEngine.Random.Range(0, 5);
-		Sprite sprite3 = (Resources.Load("Image/tiles/tile_board_" + num2 + "_" + num3, typeof(Sprite)) as Sprite);
-		board.GetComponent<SpriteRenderer>().sprite = sprite3;
+		Sprite bottomSprite = (Resources.Load(GC.getTileBottom(background), typeof(Sprite)) as Sprite);
+		bottom.GetComponent<SpriteRenderer>().sprite = bottomSprite;
+		int boardRow = UnityEngine.Random.Range(0, 2);
+		int boardColumn = UnityEngine.Random.Range(0, 5);
+		Sprite boardSprite = (Resources.Load("Image/tiles/tile_board_" + boardRow + "_" + boardColumn, typeof(Sprite)) as Sprite);
+		board.GetComponent<SpriteRenderer>().sprite = boardSprite;
 	}
 
 	private Color32 randomColor(Color32 color)
 	{
 		// Darkens by up to 10% and keeps alpha. For example, r 200 times 0.95 gives 190.
-		float num = UnityEngine.Random.Range(0.9f, 1f);
-		return new Color32((byte)((float)(int)color.r * num), (byte)((float)(int)color.g * num), (byte)((float)(int)color.b * num), color.a);
+		float shade = UnityEngine.Random.Range(0.9f, 1f);
+		return new Color32((byte)((float)(int)color.r * shade), (byte)((float)(int)color.g * shade), (byte)((float)(int)color.b * shade), color.a);
 	}
 
 	public bool canSee()
