@@ -72,17 +72,17 @@ public class MissionMapLayer : MonoBehaviour
         {
             // When the selectstart achievement is unlocked, the player first picks a start point;
             // finishSelectStartPoint then calls showLayer.
-            bool iscontinue = false;
+            bool canSelectStart = false;
             JsonData achieves = DB.getAchieve();
             for (int i = 0; i < achieves.Count; i++)
             {
                 if (achieves[i].isTrue("unlock") && achieves[i]["type"].ToString() == "selectstart")
                 {
-                    iscontinue = true;
+                    canSelectStart = true;
                     break;
                 }
             }
-            if (iscontinue)
+            if (canSelectStart)
             {
                 _mapLayer.showHero();
                 showSelectStart();

@@ -334,7 +334,7 @@ public class MissionTreasureBoxLayer : MonoBehaviour
             {
                 // The roll is 0..totalWeight-1 and the last running total equals totalWeight, so
                 // the loop below always finds a result.
-                int totalQty = UnityEngine.Random.Range(0, totalWeight);
+                int roll = UnityEngine.Random.Range(0, totalWeight);
                 // A random draw gives 5..10 pieces.
                 int pieceQty = UnityEngine.Random.Range(5, 11);
 
@@ -342,7 +342,7 @@ public class MissionTreasureBoxLayer : MonoBehaviour
                 for (int i = 0; i < availableList.Count; i++)
                 {
 
-                    if (totalQty < availableList[i]["weight"].ToInt())
+                    if (roll < availableList[i]["weight"].ToInt())
                     {
                         result = availableList[i];
                         result["qty"] = pieceQty;
