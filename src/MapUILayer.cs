@@ -111,7 +111,7 @@ public class MapUILayer : MonoBehaviour
 
     public void hideMissionInfo()
     {
-        if (missionInfo.gameObject.activeSelf)
+        if (missionInfo.gameObject.activeSelf || stoneInfo.gameObject.activeSelf)
         {
             Tool.playSE("se_attackfly");
             missionInfo.gameObject.SetActive(false);

@@ -67,6 +67,9 @@ public class MapTests : GameTest
 		DB.saveOption(option);
 		Run("click MapLayer touchTile x14-y13", "wait 1");
 		Assert.False(Find<StoneInfo>().goButton.interactable);
+		// A mission touched while the stone shows closes the stone.
+		Run("click MapLayer touchTile x12-y15", "wait 1");
+		Assert.False(Find<StoneInfo>().gameObject.activeSelf);
 		option["stars"]["fire"][0] = 2;
 		DB.saveOption(option);
 		Run("click MapLayer touchTile x14-y13", "wait 1");
